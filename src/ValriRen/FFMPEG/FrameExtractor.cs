@@ -1,0 +1,218 @@
+using System;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Reflection;
+
+namespace ValriRen.FFMPEG
+{
+    /// <summary>
+    /// Runs the ffmpeg executable to write a single frame to standard output, then decodes that
+    /// frame into a Bitmap.
+    /// </summary>
+    public static class FrameExtractor
+    {
+        public static bool ExtractOneFrame(string ffmpeg_exe_path, string video_filename, decimal seconds, out Bitmap bitmap)
+        {
+
+            bool success = false;
+            bitmap = null;
+
+            Process p = new Process();
+
+            p.StartInfo.FileName = ffmpeg_exe_path;
+            // Decimal concatenation uses the current culture, so a comma decimal separator can
+            // reach the command line.
+            p.StartInfo.Arguments = "-vframes 1 -ss " + seconds + " -sameq -i \"" + video_filename + "\" -f image2 -";
+            p.EnableRaisingEvents = false;
+            p.StartInfo.UseShellExecute = false;
+            p.StartInfo.CreateNoWindow = true;
+
+            p.StartInfo.RedirectStandardOutput = true;
+            p.StartInfo.RedirectStandardError = true;
+
+            if (p.Start())
+            {
+
+                StreamReader error_reader = p.StandardError;
+                Stream standard_out_stream = p.StandardOutput.BaseStream;
+                BinaryReader standard_out_binary_reader = new BinaryReader(standard_out_stream);
+
+                MemoryStream binary_image_stream = new MemoryStream();
+
+                try
+                {
+                    byte[] data = new byte[0];
+
+                    // Reads until end of stream; standard error is redirected but only read after
+                    // the process exits, so heavy stderr output can fill the pipe and stall the
+                    // process.
+                    do
+                    {
+                        data = standard_out_binary_reader.ReadBytes(1024);
+                        binary_image_stream.Write(data, 0, data.Length);
+                    } while (data.Length > 0);
+                }
+                catch (Exception)
+                {
+                    success = false;
+                }
+        
+                standard_out_binary_reader.Close();
+                standard_out_stream.Close();
+
+             
+
+                p.WaitForExit();
+                p.Close();
+
+                if (binary_image_stream != null)
+                {
+                    if (binary_image_stream.Length > 0)
+                    {
+                        // The stream is not rewound after writing, and Image.FromStream normally
+                        // expects the stream to stay open for the bitmap's lifetime, yet it is
+                        // closed right away.
+                        bitmap = (Bitmap)Image.FromStream(binary_image_stream);
+                        binary_image_stream.Close();
+                        success = (bitmap != null);
+
+                    }
+                }
+                string output = error_reader.ReadToEnd();
+                error_reader.Close();
+                
+            }
+
+            return success;
+
+        }
+
+    }
+    /// <summary>
+    /// Unpacks the ffmpeg executable embedded as a manifest resource into a new folder under the
+    /// temp directory.
+    /// </summary>
+    public static class FFMPEGResource
+    {
+        public static bool ExtractFFMPEG(out string path_to_exe)
+        {
+            path_to_exe = string.Empty;
+
+            bool success = false;
+            Assembly assembly = Assembly.GetExecutingAssembly();
+            string[] resource_names = assembly.GetManifestResourceNames();
+
+            foreach (var name in resource_names)
+            {
+                // Only the first resource whose name contains "ffmpeg.exe" is used; the loop
+                // breaks after it whether or not extraction worked.
+                if (name.ToLower().Contains("ffmpeg.exe"))
+                {
+
+                    string temp_file_name = System.IO.Path.GetTempFileName();
+                    // A folder is named after a fresh temp file name so each run gets its own
+                    // directory; the placeholder file created by GetTempFileName is deleted first.
+                    string directory_base = Path.Combine(Path.GetTempPath(), Path.GetFileNameWithoutExtension(temp_file_name));
+
+                    try
+                    {
+                        File.Delete(directory_base + Path.GetExtension(temp_file_name));
+                    }
+                    catch (Exception)
+                    {
+                    }
+
+                    try
+                    {
+                        System.IO.Directory.CreateDirectory(directory_base);
+                        success = true;
+                    }
+                    catch (Exception)
+                    {
+                    }
+                    FileInfo file = null;
+                    var path_name = string.Empty;
+                    if (success)
+                    {
+                        // The full manifest resource name, which includes its namespace prefix,
+                        // becomes the file name.
+                        path_name = Path.Combine(directory_base, name);
+                        file = new FileInfo(path_name);
+                        if (file.Exists)
+                        {
+                            try
+                            {
+                                file.Delete();
+                                success = true;
+                            }
+                            catch (Exception)
+                            {
+                            }
+                        }
+                        else
+                        {
+                            success = true;
+                        }
+                    }
+                    if (success)
+                    {
+                        //copy file to temp - use random temp directory, because file is called exactly the same as exe.
+
+                        try
+                        {
+                            success = false;
+
+                            using (var file_stream = file.OpenWrite())
+                            {
+                                int length;
+                                const int size = 4096;
+                                byte[] bytes = new byte[size];
+
+                                using (Stream stream = assembly.GetManifestResourceStream(name))
+                                {
+                                    while ((length = stream.Read(bytes, 0, size)) > 0)
+                                    {
+                                        file_stream.Write(bytes, 0, length);
+                                    }
+                                    file_stream.Close();
+                                    stream.Close();
+
+                                    success = true;
+                                    path_to_exe = path_name;
+                                }
+                            }
+                        }
+                        catch (Exception)
+                        {
+                        }
+                    }
+
+                    break;
+                }
+            }
+
+            return success;
+
+        }
+        /// <summary>
+        /// Deletes the executable and then its folder; the folder delete fails unless the folder is
+        /// empty, and every error is silently ignored.
+        /// </summary>
+        public static void DeleteFFMPEG(string path_to_exe)
+        {
+
+            // clean up - delete ffmpeg
+
+            try
+            {
+                File.Delete(path_to_exe);
+                Directory.Delete(Path.GetDirectoryName(path_to_exe));
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+    }
+}

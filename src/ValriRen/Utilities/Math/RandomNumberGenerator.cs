@@ -1,0 +1,40 @@
+using System;
+using System.Text;
+using System.Security.Cryptography;
+
+namespace ValriRen.Utilities.Math
+{
+    public class RandomNumberGenerator
+    {
+        public static int GetRandomNumber(int min_value, int max_value)
+        {
+            int MaxValue = max_value;
+            int MinValue = min_value;
+                                               
+            RNGCryptoServiceProvider Gen = new RNGCryptoServiceProvider();
+            Byte[] Data = new Byte[4];
+            Gen.GetBytes(Data);
+            // Math.Abs throws OverflowException if the bytes form int.MinValue. For the range
+            // 1..6, the result is Value % 6 + 1.
+            int Value = System.Math.Abs(BitConverter.ToInt32(Data, 0));
+            int random_number = (Value % (MaxValue - MinValue + 1) + MinValue);
+            
+            return random_number;
+        }
+
+        public static string GenerateGUID(int length)
+        {
+            Guid new_guid = Guid.NewGuid();
+            
+            String guid_string = new_guid.ToString();
+            // The default GUID string is 36 characters long. A larger length returns it whole, and
+            // a negative length makes Substring throw.
+            if (length < guid_string.Length)
+            {
+                guid_string = guid_string.Substring(0, length);
+            }
+            return guid_string;
+        }
+
+    }
+}

@@ -1,0 +1,113 @@
+using System;
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
+namespace ValriRen.Utilities.XML.Binary
+{
+  public class Serialize
+  {
+    private String _ErrorMessage = String.Empty;
+    public String ErrorMessage
+    {
+      get
+      {
+        String message = _ErrorMessage;
+        return message;
+      }
+    }
+    public object CloneObject(object serializable_object)
+    {
+      object obj = null;
+      Byte[] data = this.ToArray(serializable_object);
+      {
+        if (data.Length > 0)
+        {
+          obj = this.FromArray(data);
+        }
+      }
+      return obj;
+    }
+    public byte[] ToArray(object serializable_object)
+    {
+      MemoryStream memstream = new MemoryStream();
+      BinaryFormatter formatter = new BinaryFormatter();
+      formatter.Serialize(memstream, serializable_object);
+      byte[] buffer = new byte[memstream.Length];
+      memstream.Position = 0;
+      memstream.Read(buffer, 0, (int)memstream.Length);
+      memstream.Close();
+      return buffer;
+    }
+    public bool ToDisk(string file_name, object serializable_object, bool overwrite)
+    {
+      bool result = true;
+      if (!File.Exists(file_name) || overwrite)
+      {
+        try
+        {
+          BinaryFormatter formatter = new BinaryFormatter();
+          using (FileStream file = new FileStream(file_name, FileMode.Create))
+          {
+            formatter.Serialize(file, serializable_object);
+            file.Close();
+          }
+        }
+        catch (SystemException ex)
+        {
+          result = false;
+          this._ErrorMessage = ex.Message;
+        }
+      }
+      else
+      {
+        result = false;
+        this._ErrorMessage = "File Already Exists.";
+      }
+      return result;
+    }
+    public object FromArray(byte[] data)
+    {
+      object result = null;
+      try
+      {
+        using (MemoryStream memstram = new MemoryStream())
+        {
+          memstram.Write(data, 0, data.Length);
+          memstram.Position = 0;
+          BinaryFormatter formatter = new BinaryFormatter();
+          result = formatter.Deserialize(memstram);
+          memstram.Close();
+        }
+      }
+      catch (SystemException ex)
+      {
+        this._ErrorMessage = ex.Message;
+      }
+      return result;
+    }
+    public object FromDisk(string file_name)
+    {
+      object result = null;
+      if (File.Exists(file_name))
+      {
+        try
+        {
+          using (FileStream file_stream = new FileStream(file_name, FileMode.Open, FileAccess.Read))
+          {
+            BinaryFormatter bin_formatter = new BinaryFormatter();
+            result = bin_formatter.Deserialize(file_stream);
+            file_stream.Close();
+          }
+        }
+        catch (SystemException ex)
+        {
+          this._ErrorMessage = ex.Message;
+        }
+      }
+      else
+      {
+        this._ErrorMessage = "File Not Found";
+      }
+      return result;
+    }
+  }
+}
