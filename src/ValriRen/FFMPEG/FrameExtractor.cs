@@ -23,7 +23,7 @@ namespace ValriRen.FFMPEG
             p.StartInfo.FileName = ffmpeg_exe_path;
             // Decimal concatenation uses the current culture, so a comma decimal separator can
             // reach the command line.
-            p.StartInfo.Arguments = "-vframes 1 -ss " + seconds + " -sameq -i \"" + video_filename + "\" -f image2 -";
+            p.StartInfo.Arguments = "-ss " + seconds + " -i \"" + video_filename + "\" -vframes 1 -f image2 -";
             p.EnableRaisingEvents = false;
             p.StartInfo.UseShellExecute = false;
             p.StartInfo.CreateNoWindow = true;
