@@ -117,6 +117,7 @@ namespace GarvoDor
         private void _ShowHours(DateTime day)
         {
             _day = day;
+            _minutes_bar.UpdateBlocks(new bool[_minutes_bar.Count]);
             _hours_bar.UpdateBlocks(_image_table.GetHours(day, _index.CameraNumber));
         }
 
