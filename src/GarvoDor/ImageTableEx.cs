@@ -144,7 +144,7 @@ namespace GarvoDor
           if (!exit)
           {
             int year = curr_changed_val;
-            datetime = DateAndTime.DateTimeDate(datetime, year);
+            datetime = DateAndTime.DateTimeDate(datetime, year, 1, 1);
             // FIND THE FIRST MONTH
             curr_changed_val = firstday ? 0 : 13;
             String temp = string.Empty;
@@ -154,11 +154,11 @@ namespace GarvoDor
               if (curr_changed_val > 12) exit = true;
               if (curr_changed_val< 1) exit = true;
               temp = curr_changed_val.ToString().Length < 2 ? "0" + curr_changed_val.ToString() : curr_changed_val.ToString();
-            } while (!listof_months.Contains(temp) && !exit);
+            } while (!_image_table.ContainsKey(year + temp) && !exit);
             if (!exit)
             {
               int month = curr_changed_val;
-              datetime = DateAndTime.DateTimeDate(datetime, year, month);
+              datetime = DateAndTime.DateTimeDate(datetime, year, month, 1);
               // FIND THE FIRST DAY
               curr_changed_val = firstday ? 0 : DateTime.DaysInMonth(datetime.Year, datetime.Month) + 1;
               do
