@@ -293,8 +293,10 @@ namespace ValriRen.Utilities.StringManipulation.Parsing
                                     string[] S1 = Action_SplitAt((string)Strings[j], Value1);
 
                                     // Remove the string if the split left nothing of it.
+                                    // j steps back so the loop's j++ visits the entry that
+                                    // moved into this place.
                                     if (S1.Length == 1 && S1[0] == string.Empty)
-                                        Strings.RemoveAt(j);
+                                        Strings.RemoveAt(j--);
 
                                     // inserted stays 0 when nothing was split, so j is not moved
                                     // past the current entry.
@@ -310,12 +312,10 @@ namespace ValriRen.Utilities.StringManipulation.Parsing
                                             Strings.Insert(j + inserted, S1[inserted]);
                                     }
 
-                                    // j lands on the entry after the last inserted piece, and the
-                                    // loop's j++ then steps one further. For "a,b,c" followed by
-                                    // "d", the pieces take indexes 0-2, j becomes 3, and the next
-                                    // pass uses index 4, so the entry "d" at index 3 is never
-                                    // visited.
-                                    j += inserted;
+                                    // j lands on the last inserted piece, so the loop's j++
+                                    // visits the entry after it. For "a,b,c" followed by "d", the
+                                    // pieces take indexes 0-2 and the next pass uses index 3, "d".
+                                    j += inserted > 0 ? inserted - 1 : 0;
                                     break;
 
                                 // See Action_ReplaceWith: an empty Value1 leaves the text

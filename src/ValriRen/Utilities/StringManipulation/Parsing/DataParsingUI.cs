@@ -203,7 +203,6 @@ namespace ValriRen.Utilities.StringManipulation.Parsing
 
             this._datagridview.AllowDrop = true;
             this._datagridview.AllowUserToResizeRows = false;
-            this._datagridview.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.DisplayedCells;
             dataGridViewCellStyle1.Alignment = DataGridViewContentAlignment.MiddleLeft;
             dataGridViewCellStyle1.BackColor = System.Drawing.SystemColors.Control;
             dataGridViewCellStyle1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
@@ -214,6 +213,7 @@ namespace ValriRen.Utilities.StringManipulation.Parsing
             this._datagridview.ColumnHeadersDefaultCellStyle = dataGridViewCellStyle1;
             this._datagridview.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
             this._datagridview.Columns.AddRange(new DataGridViewColumn[] { Enable, Action, Value1, Value2 });
+            this._datagridview.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.DisplayedCells;
             dataGridViewCellStyle2.Alignment = DataGridViewContentAlignment.MiddleLeft;
             dataGridViewCellStyle2.BackColor = System.Drawing.SystemColors.Window;
             dataGridViewCellStyle2.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
