@@ -614,9 +614,8 @@ namespace ValriRen.Server.Bratelio.ClientUtilities
             return found_index;
         }
         /// <summary>
-        /// On later days or later hours the result is true. Within the first recorded hour, only a
-        /// minute strictly after the first recorded minute counts, so that minute itself returns
-        /// false.
+        /// On later days or later hours the result is true. Within the first recorded hour, the
+        /// first recorded minute and any minute after it count.
         /// </summary>
         public bool IsOnOrAfterOldestTimeWithRecording(DateTime date, int camera)
         {
@@ -639,7 +638,7 @@ namespace ValriRen.Server.Bratelio.ClientUtilities
                                     int minutes = _GetLowestIndexTrue(GetMinutes(date, camera));
                                     if (minutes > -1)
                                     {
-                                        result = date.Minute > minutes;
+                                        result = date.Minute >= minutes;
                                     }
                                 }
                                 else
