@@ -397,12 +397,13 @@ namespace ValriRen.Utilities
     }
 
     /// <summary>
-    /// Adds nothing; AllUsers still starts false from the base constructor.
+    /// Settings for all users: AllUsers starts true.
     /// </summary>
     public class CommonConfigurationStorage : ConfigurationStorage
     {
         public CommonConfigurationStorage()
         {
+            this.AllUsers = true;
         }
     }
 }
