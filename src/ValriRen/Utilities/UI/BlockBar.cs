@@ -365,15 +365,15 @@ namespace ValriRen.Utilities.UI
         }
 
         /// <summary>
-        /// The previous selection is cleared first, because ClearSelected recolours whichever block
-        /// _selected points to. It has to run before _selected is overwritten.
+        /// The previous selection is noted, then cleared, because ClearSelected recolours whichever
+        /// block _selected points to. It has to run before _selected is overwritten.
         /// </summary>
         void _DoBlockClicked(object sender)
         {
-            ClearSelected();
-
             BlockBarEventArgs er = new BlockBarEventArgs();
             er.PreviousSelectedBlockIndex = _selected;
+
+            ClearSelected();
 
             // The sender must be one of this bar's blocks, since its Tag holds the int index set
             // in _InitializeBar.
