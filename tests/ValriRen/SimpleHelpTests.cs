@@ -33,5 +33,23 @@ namespace Tests.ValriRen
             File.Delete(rtf);
             File.Delete(txt);
         }
+
+        [Fact]
+        public void DisplayShowsAnHtmlFileInABrowser()
+        {
+            string html = Path.GetTempFileName();
+            File.WriteAllText(html, "<html><body>Html help</body></html>");
+            SimpleHelp help = new SimpleHelp { WindowTitle = "Help", SubTitle = "Topics" };
+
+            Assert.True(help.Display(html, DisplayFormat.Html));
+
+            SimpleHelpUserInterface window = Application.OpenForms.OfType<SimpleHelpUserInterface>().Last();
+            Assert.Equal("Help", window.Text);
+            Assert.Equal("Topics", window.labelTitle.Text);
+            // Mono's WebBrowser has no engine here, so the page itself is not loaded.
+            Assert.Same(window.webbrowser, window.Controls.Cast<Control>().SelectMany(c => c.Controls.Cast<Control>()).OfType<WebBrowser>().Single());
+            window.Close();
+            File.Delete(html);
+        }
     }
 }
