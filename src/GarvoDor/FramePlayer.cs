@@ -101,7 +101,8 @@ namespace GarvoDor
       else
       {
         // This was the last or first frame. Execute one more time
-        // if the play speed is above zero.
+        // if the play speed is above zero and the step skipped past it.
+        int previous_position = _last_position - direction;
         if (_last_position < 0)
         {
           _last_position = 0;
@@ -110,7 +111,7 @@ namespace GarvoDor
         {
           _last_position = _extended_it.FrameList.Count-1;
         }
-        if (GetPlaySpeed() > 0)
+        if (GetPlaySpeed() > 0 && previous_position != _last_position)
         {
           if (direction_enum == PlayDirection.Forward || direction_enum == PlayDirection.Reverse)
           {

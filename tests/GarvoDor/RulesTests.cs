@@ -131,6 +131,20 @@ namespace Tests.GarvoDor
         }
 
         [Fact]
+        public void FastForwardShowsTheLastFrameOnceAndEnds()
+        {
+            List<int> shown = new List<int>();
+            FramePlayer player = Player(shown);
+            player.SetLastPlayPosition(new ImageTableEx.MinuteFrameInformation { Position = 1 });
+            player.SetPlaySpeed(5);
+            player.Play(1, FramePlayer.PlayDirection.Forward);
+            Assert.True(TestVideo.WaitFor(() => { lock (shown) return shown.Count > 0; }));
+            System.Threading.Thread.Sleep(300);
+            lock (shown) Assert.Equal(new[] { 3 }, shown);
+            Assert.False(player.IsPlaying());
+        }
+
+        [Fact]
         public void ReversePlayRunsToTheFirstFrameAndEnds()
         {
             List<int> shown = new List<int>();
