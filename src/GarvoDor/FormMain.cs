@@ -245,7 +245,8 @@ namespace GarvoDor
             {
                 bookmark.Description = textBoxDescription.Text;
                 _listing_bookmarks = true;
-                _bookmarks.ResetItem(_bookmarks.IndexOf(bookmark));
+                _bookmarks.ResetBindings();
+                listBoxBookmarks.SelectedItem = bookmark;
                 _listing_bookmarks = false;
                 toolTipBookmarks.SetToolTip(listBoxBookmarks, bookmark.ToolTipText);
                 _UpdateBookmarks();

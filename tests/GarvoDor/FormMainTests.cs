@@ -155,6 +155,7 @@ namespace Tests.GarvoDor
             ChooseMinute(23, 58);
             list.SelectedIndex = 0;
             Assert.StartsWith("Frame # 21 ", FrameText);
+            Assert.Equal("Jan 31 2024, 23:59:00.000", Field<ToolTip>(_form, "toolTipBookmarks").GetToolTip(list));
             Assert.Equal(21, Field<FramePlayer>(_form, "_player").GetCurrentPosition());
         }
     }
