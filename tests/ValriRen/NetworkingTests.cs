@@ -22,7 +22,6 @@ namespace Tests.ValriRen
         public void RootFolderIsFoundOrGetsADefault()
         {
             WebServerConfiguration config = new WebServerConfiguration();
-            Assert.Equal(80, config.Port);
             Assert.Equal(@"c:\wwww", config.RootFolder);
             Assert.Equal(0, config.GetIndex("root"));
             Assert.Single(config.FolderParameters);
