@@ -120,14 +120,12 @@ namespace GarvoDor
       if (_image_table.Count > 0)
       {
         List<String> listof_years = new List<string>();
-        List<String> listof_months = new List<string>();
 
         foreach (String keys in _image_table.Keys)
         {
           if (keys.Length == FORMAT_DATE.Length)
           {
             listof_years.Add(keys.Substring(0, 4));
-            listof_months.Add(keys.Substring(4, 2));
           }
         }
         {

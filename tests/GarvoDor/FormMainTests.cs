@@ -8,6 +8,7 @@ using global::GarvoDor;
 using ValriRen.Utilities.UI;
 using Xunit;
 using static Tests.GarvoDor.TestVideo;
+using static Tests.Reflect;
 
 namespace Tests.GarvoDor
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Reflection;
 using System.Windows.Forms;
 using ValriRen.FFMPEG;
 
@@ -31,16 +30,6 @@ namespace Tests.GarvoDor
                 new VideoFileIndexer().AppendIndex(file, index);
             }
             return file;
-        }
-
-        public static T Field<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
-        }
-
-        public static void Raise(Control control, string method, EventArgs e)
-        {
-            typeof(Control).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { e });
         }
 
         /// <summary>Runs the message loop until the condition holds or ten seconds pass.</summary>

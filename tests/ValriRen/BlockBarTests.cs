@@ -97,7 +97,7 @@ namespace Tests.ValriRen
 
                 bar.UpdateToolTips(new[] { "midnight", "one" });
                 bar.UpdateToolTips(new string[25]);
-                string[] tips = (string[])typeof(BlockBar).GetField("_tool_tips", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(bar);
+                string[] tips = Reflect.Field<string[]>(bar, "_tool_tips");
                 Assert.Equal(new[] { "midnight", "one", "2" }, tips.Take(3));
 
                 bar.SetAllBlocksVisible();

@@ -1,20 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Reflection;
 using System.Windows.Forms;
 using ValriRen.Utilities.UI;
 using Xunit;
+using static Tests.Reflect;
 
 namespace Tests.ValriRen
 {
     public class CalendarAndGridTests
     {
-        static void Raise(Control control, string method, EventArgs e)
-        {
-            typeof(Control).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { e });
-        }
-
         [Fact]
         public void HighlightedDatesArePlacedInTheShownMonthAndPainted()
         {

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.ComponentModel;
-using System.Reflection;
 using System.Windows.Forms;
 using ValriRen.Utilities.UI;
 using Xunit;
@@ -21,13 +20,11 @@ namespace Tests.ValriRen
                 helper.ItemClicked += (sender, text) => { clicked_sender = sender; clicked = text; };
 
                 ContextMenuStrip menu = panel.ContextMenuStrip;
-                typeof(ToolStripDropDown).GetMethod("OnOpening", BindingFlags.Instance | BindingFlags.NonPublic)
-                    .Invoke(menu, new object[] { new CancelEventArgs() });
+                Reflect.Raise(menu, "OnOpening", new CancelEventArgs());
                 Assert.Equal(2, menu.Items.Count);
                 Assert.Equal("Paste", menu.Items[1].Text);
 
-                typeof(ToolStrip).GetMethod("OnItemClicked", BindingFlags.Instance | BindingFlags.NonPublic)
-                    .Invoke(menu, new object[] { new ToolStripItemClickedEventArgs(menu.Items[1]) });
+                Reflect.Raise(menu, "OnItemClicked", new ToolStripItemClickedEventArgs(menu.Items[1]));
                 Assert.Same(panel, clicked_sender);
                 Assert.Equal("Paste", clicked);
             }

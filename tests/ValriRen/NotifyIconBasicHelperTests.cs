@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using ValriRen.Utilities.UI;
 using Xunit;
@@ -10,7 +9,7 @@ namespace Tests.ValriRen
     {
         static NotifyIcon Icon(NotifyIconBasicHelper helper)
         {
-            return (NotifyIcon)typeof(NotifyIconBasicHelper).GetField("_notify_icon_control", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(helper);
+            return Reflect.Field<NotifyIcon>(helper, "_notify_icon_control");
         }
 
         [Fact]
@@ -26,8 +25,7 @@ namespace Tests.ValriRen
                 Assert.False(form.Visible);
                 Assert.True(icon.Visible);
 
-                typeof(NotifyIcon).GetMethod("OnMouseDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic)
-                    .Invoke(icon, new object[] { new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0) });
+                Reflect.Raise(icon, "OnMouseDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0));
                 Assert.True(form.Visible);
                 Assert.False(icon.Visible);
             }
@@ -37,7 +35,7 @@ namespace Tests.ValriRen
             {
                 NotifyIconBasicHelper helper = new NotifyIconBasicHelper(form);
                 form.WindowState = FormWindowState.Minimized;
-                typeof(Form).GetMethod("OnResize", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { System.EventArgs.Empty });
+                Reflect.Raise(form, "OnResize", System.EventArgs.Empty);
                 Assert.False(form.Visible);
                 Assert.True(Icon(helper).Visible);
             }
