@@ -60,20 +60,22 @@ namespace Tests.ValriRen
         {
             WithBar((bar, container) =>
             {
-                int raised = 0;
-                bar.Click += (s, e) => raised++;
+                List<BlockBar.BlockBarEventArgs> clicks = new List<BlockBar.BlockBarEventArgs>();
+                bar.Click += (s, e) => clicks.Add(e);
                 bar.UpdateBlocks(Visible(2, 5, 9));
                 bar.SelectBlock(5, false);
 
                 bar.UpdateBlocks(Visible(2, 9));
                 Assert.Equal(9, bar.GetSelectedBlock());
-                Assert.Equal(1, raised);
+                Assert.Single(clicks);
+                // The hidden block was cleared before the new one was chosen.
+                Assert.Equal(-1, clicks[0].PreviousSelectedBlockIndex);
 
                 bar.AutoSelection = BlockBar.AutoSelectionType.LessThan;
                 bar.AutoSelectionRaiseEvent = false;
                 bar.UpdateBlocks(Visible(2));
                 Assert.Equal(2, bar.GetSelectedBlock());
-                Assert.Equal(1, raised);
+                Assert.Single(clicks);
 
                 bar.AutoSelection = BlockBar.AutoSelectionType.None;
                 bar.UpdateBlocks(Visible(9));
@@ -81,6 +83,9 @@ namespace Tests.ValriRen
                 Assert.False(bar.SelectNearestBlockGreaterThan(10, true));
                 Assert.True(bar.SelectNearestBlockLessThan(23, true));
                 Assert.Equal(9, bar.GetSelectedBlock());
+                bar.SelectBlock(1, true);
+                Assert.Equal(9, clicks.Last().PreviousSelectedBlockIndex);
+                Assert.Equal(1, clicks.Last().SelectedBlockIndex);
             });
         }
 

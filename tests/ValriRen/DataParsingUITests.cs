@@ -37,5 +37,56 @@ namespace Tests.ValriRen
             Assert.Equal("b", ui.Criteria[1].Value2);
             Assert.Equal("", ui.Criteria[0].Value2);
         }
+
+        [Fact]
+        public void RowsTheUserTypesStartEnabledAndABlankActionIsUndefined()
+        {
+            DataParsingUI ui = new DataParsingUI();
+            System.Exception error = null;
+            Timer timer = new Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == ui.Title);
+                if (dialog == null)
+                    return;
+                timer.Stop();
+                DataGridView grid = dialog.Controls.OfType<DataGridView>().Single();
+                try
+                {
+                    Type(grid, 0, "Action", "Replace Value1 with Value2");
+                    Type(grid, 0, "Value1", "beta");
+                    Type(grid, 0, "Value2", "BETA");
+                    Type(grid, 1, "Value1", "xyz");
+                    Type(grid, 2, "Action", "Extract data starting with Value1 ending with Value2");
+                    dialog.Controls.OfType<Button>().Single(b => b.Text == "Apply").PerformClick();
+                }
+                catch (System.Exception ex)
+                {
+                    error = ex;
+                    dialog.Close();
+                }
+            };
+            timer.Start();
+
+            ui.Show();
+
+            timer.Dispose();
+            Assert.Null(error);
+            Assert.Equal(3, ui.Criteria.Length);
+            Assert.All(ui.Criteria, c => Assert.True(c.Enabled));
+            Assert.Equal(DataParseActions.ReplaceWith, ui.Criteria[0].ParseAction);
+            Assert.Equal("BETA", ui.Criteria[0].Value2);
+            Assert.Equal(DataParseActions.Undefined, ui.Criteria[1].ParseAction);
+            Assert.Equal("xyz", ui.Criteria[1].Value1);
+            Assert.Equal(DataParseActions.ExtractWithEndWith, ui.Criteria[2].ParseAction);
+        }
+
+        static void Type(DataGridView grid, int row, string column, string text)
+        {
+            grid.CurrentCell = grid.Rows[row].Cells[column];
+            grid.BeginEdit(true);
+            grid.EditingControl.Text = text;
+            grid.EndEdit();
+        }
     }
 }

@@ -44,7 +44,8 @@ namespace Tests.ValriRen
                 Assert.Contains("DebugLogWritesADailyFileInTheCallersFolder", line);
                 Assert.EndsWith("hello", line);
 
-                debug.DeleteAllLogs();
+                Assert.Equal(folder, debug.GetThisApplicationsLoggingFolder());
+                debug.DeleteThisApplicationsLogs();
                 Assert.False(File.Exists(file));
             }
         }

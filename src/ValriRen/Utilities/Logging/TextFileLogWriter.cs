@@ -219,6 +219,7 @@ namespace ValriRen.Utilities.Logging
     private bool _Enabled = true;
     private TextFileLogWriter _textLog = null;
     private string _text_folder = string.Empty;
+    private string _module_folder = string.Empty;
     private string _LogFilePostfix;
     public DebugLogging()
     {
@@ -296,8 +297,8 @@ namespace ValriRen.Utilities.Logging
       // log to text file
       if (this.TextFileLoggingEnabled)
       {
-        // The folder and writer are set up only once. From then on _text_folder points to the
-        // module subfolder, so GetLoggingFolder and the delete methods also use that subfolder.
+        // The folder and writer are set up only once. From then on entries go to _module_folder,
+        // the module subfolder of _text_folder.
         if (this._textLog == null)
         {
           // Create the text folder if it doesn't exist
@@ -333,7 +334,7 @@ namespace ValriRen.Utilities.Logging
           // tried again on the next call.
           if (Directory.Exists(Path.Combine(_text_folder, x.ApplicationName  )))
           {
-            _text_folder  = Path.Combine(_text_folder ,  x.ApplicationName  );
+            _module_folder = Path.Combine(_text_folder, x.ApplicationName);
 
             this._textLog = new TextFileLogWriter();
             this._textLog.AutoSaveDateTime = true;
@@ -349,7 +350,7 @@ namespace ValriRen.Utilities.Logging
           CallingMethodDetails details = _GetMethodDetails();
           // The file name changes with the local date, so a new file starts each day, for example
           // "DebugLog 2024 01 31 .log" when there is no postfix.
-          string logfilename = System.IO.Path.Combine(_text_folder, "DebugLog" + " " + System.DateTime.Now.ToString("yyyy MM dd") + " " + LogFilePostfix + ".log");
+          string logfilename = System.IO.Path.Combine(_module_folder, "DebugLog" + " " + System.DateTime.Now.ToString("yyyy MM dd") + " " + LogFilePostfix + ".log");
           this._textLog.FileName =logfilename;  
           this._textLog.AddEntry(details.ApplicationName, details.ClassFileName.PadRight(30) + details.LineNumber.ToString().PadRight(8) + details.MethodName.PadRight(40) + message);
         }

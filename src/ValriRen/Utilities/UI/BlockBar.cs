@@ -537,15 +537,19 @@ namespace ValriRen.Utilities.UI
             // unchanged.
             if (_panel.Controls.ContainsKey(index.ToString()))
             {
-                ClearSelected();
-
                 Control b = _panel.Controls[index.ToString()];
+                // _DoBlockClicked notes the previous block before it clears it, then selects b and
+                // raises Click.
+                if (raise_event)
+                {
+                    _DoBlockClicked(b);
+                    return;
+                }
+
+                ClearSelected();
                 _selected = index;
 
                 _SetColours(b, true);
-                // _DoBlockClicked clears and recolours the block again, then raises Click.
-                if (raise_event)
-                    _DoBlockClicked(b);
             }
         }
 

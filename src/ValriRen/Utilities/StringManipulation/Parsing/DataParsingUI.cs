@@ -68,6 +68,8 @@ namespace ValriRen.Utilities.StringManipulation.Parsing
             _draganddrop_rows = new DataGridViewDragDropRows(_datagridview);
             
             _datagridview.RowsAdded += new DataGridViewRowsAddedEventHandler(_datagridview_RowsAdded);
+            // Mono raises no RowsAdded for a row that the user adds, only UserAddedRow.
+            _datagridview.UserAddedRow += (sender, e) => _datagridview_RowsAdded(sender, new DataGridViewRowsAddedEventArgs(e.Row.Index, 1));
             _datagridview.Visible = true;
 
             _form.Shown += new EventHandler(_form_Shown);
@@ -273,10 +275,11 @@ namespace ValriRen.Utilities.StringManipulation.Parsing
             for (int rows = 0; rows < validrows; rows++)
             {
                 retCriteria[rows] = new DataParsingCriteria();
-                // The cast throws if the cell is null; the RowsAdded handler sets the value for
-                // new rows.
+                // The cast throws if the cell is null; the RowsAdded and UserAddedRow handlers set
+                // the value for new rows.
                 retCriteria[rows].Enabled = (System.Boolean)data_grid.Rows[rows].Cells[COLUMN_ENABLED].Value;
-                retCriteria[rows].ParseAction = DP.GetParseAction((string)data_grid.Rows[rows].Cells[COLUMN_ACTION].Value);
+                string action = (string)data_grid.Rows[rows].Cells[COLUMN_ACTION].Value;
+                retCriteria[rows].ParseAction = string.IsNullOrEmpty(action) ? DataParseActions.Undefined : DP.GetParseAction(action);
                 retCriteria[rows].Value1 = (string)data_grid.Rows[rows].Cells[COLUMN_VALUE1].Value;
                 retCriteria[rows].Value2 = (string)data_grid.Rows[rows].Cells[COLUMN_VALUE2].Value;
 
