@@ -16,21 +16,11 @@ namespace Tests.ValriRen
                 new DataParsingCriteria { Enabled = false, ParseAction = DataParseActions.ReplaceWith, Value1 = "a", Value2 = "b" },
             };
             DataParsingUI ui = new DataParsingUI();
-            Timer timer = new Timer { Interval = 200 };
-            timer.Tick += (s, e) =>
-            {
-                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == ui.Title);
-                if (dialog != null)
-                {
-                    timer.Stop();
-                    dialog.Controls.OfType<Button>().Single(b => b.Text == "Apply").PerformClick();
-                }
-            };
-            timer.Start();
+            DialogResult result = DialogResult.None;
 
-            Assert.Equal(DialogResult.OK, ui.Show(criteria));
+            Dialogs.Answer(f => f.Text == ui.Title, dialog => Dialogs.Press(dialog, "Apply"), () => result = ui.Show(criteria));
 
-            timer.Dispose();
+            Assert.Equal(DialogResult.OK, result);
             Assert.Equal(2, ui.Criteria.Length);
             Assert.Equal(DataParseActions.ReplaceWith, ui.Criteria[1].ParseAction);
             Assert.False(ui.Criteria[1].Enabled);
@@ -43,13 +33,9 @@ namespace Tests.ValriRen
         {
             DataParsingUI ui = new DataParsingUI();
             System.Exception error = null;
-            Timer timer = new Timer { Interval = 200 };
-            timer.Tick += (s, e) =>
+
+            Dialogs.Answer(f => f.Text == ui.Title, dialog =>
             {
-                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == ui.Title);
-                if (dialog == null)
-                    return;
-                timer.Stop();
                 DataGridView grid = dialog.Controls.OfType<DataGridView>().Single();
                 try
                 {
@@ -58,19 +44,15 @@ namespace Tests.ValriRen
                     Type(grid, 0, "Value2", "BETA");
                     Type(grid, 1, "Value1", "xyz");
                     Type(grid, 2, "Action", "Extract data starting with Value1 ending with Value2");
-                    dialog.Controls.OfType<Button>().Single(b => b.Text == "Apply").PerformClick();
+                    Dialogs.Press(dialog, "Apply");
                 }
                 catch (System.Exception ex)
                 {
                     error = ex;
                     dialog.Close();
                 }
-            };
-            timer.Start();
+            }, () => ui.Show());
 
-            ui.Show();
-
-            timer.Dispose();
             Assert.Null(error);
             Assert.Equal(3, ui.Criteria.Length);
             Assert.All(ui.Criteria, c => Assert.True(c.Enabled));

@@ -1,4 +1,3 @@
-using System.Linq;
 using System.Windows.Forms;
 using ValriRen.Utilities.UI;
 using Xunit;
@@ -49,22 +48,13 @@ namespace Tests.ValriRen
                 NotifyIconBasicHelper helper = new NotifyIconBasicHelper(form) { OnClosingMessage = true, OnClosingText = "Really?" };
                 form.Show();
                 bool asked = false;
-                Timer timer = new Timer { Interval = 200 };
-                timer.Tick += (s, e) =>
+
+                Dialogs.Answer(f => f != form && f.Text == "Recorder", box =>
                 {
-                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != form && f.Text == "Recorder");
-                    if (box != null)
-                    {
-                        timer.Stop();
-                        asked = true;
-                        box.Controls.OfType<Button>().Single(b => b.Text == "No").PerformClick();
-                    }
-                };
-                timer.Start();
+                    asked = true;
+                    Dialogs.Press(box, "No");
+                }, form.Close);
 
-                form.Close();
-
-                timer.Dispose();
                 Assert.True(asked);
                 Assert.True(form.Visible);
                 helper.OnClosingMessage = false;
