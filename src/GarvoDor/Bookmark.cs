@@ -81,9 +81,9 @@ namespace GarvoDor
                 // three fields.
                 if (String.IsNullOrEmpty(Description) == true)
                     Description = String.Empty;
-                // Format is position, timestamp in DATETIME_FORMAT, then description, e.g. "42",
-                // "20240131235959123" and "Door".
-                ret = FrameInformation.Position.ToString() + _field_delimiter + FrameInformation.TimeInformation.ToString(DATETIME_FORMAT) + _field_delimiter + Description;
+                // Format is position, Gregorian timestamp in DATETIME_FORMAT, then description,
+                // e.g. "42", "20240131235959123" and "Door".
+                ret = FrameInformation.Position.ToString() + _field_delimiter + FrameInformation.TimeInformation.ToString(DATETIME_FORMAT, System.Globalization.CultureInfo.InvariantCulture) + _field_delimiter + Description;
             }
             return ret;
         }

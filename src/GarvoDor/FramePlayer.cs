@@ -101,7 +101,7 @@ namespace GarvoDor
       else
       {
         // This was the last or first frame. Execute one more time
-        // if the play speed is above zero and the step skipped past it.
+        // if the play speed is above zero, the step skipped past it and there is a frame.
         int previous_position = _last_position - direction;
         if (_last_position < 0)
         {
@@ -111,7 +111,7 @@ namespace GarvoDor
         {
           _last_position = _extended_it.FrameList.Count-1;
         }
-        if (GetPlaySpeed() > 0 && previous_position != _last_position)
+        if (GetPlaySpeed() > 0 && previous_position != _last_position && _last_position >= 0)
         {
           if (direction_enum == PlayDirection.Forward || direction_enum == PlayDirection.Reverse)
           {
@@ -139,14 +139,15 @@ namespace GarvoDor
     }
     private void _Stop()
     {
-      // Stop any other playbacks
+      // Stop any other playbacks. The event exists before the flag is set, so the playing
+      // thread always signals the event that is waited on.
       lock (_sync_stop)
       {
+        _signal = new AutoResetEvent(false);
         _stop_play = true;
       }
       if (_GetIsPlaying())
       {
-        _signal = new AutoResetEvent(false);
         _signal.WaitOne();
         _signal.Reset();
       }

@@ -25,9 +25,11 @@ namespace GarvoDor
       base.WndProc(ref m);
       if (m.Msg == WM_PAINT)
       {
-        Graphics g = Graphics.FromHwnd(this.Handle);
-        PaintEventArgs e = new PaintEventArgs(g, new Rectangle(0, 0, this.Width, this.Height));
-        this.OnPaint(e);
+        using (Graphics g = Graphics.FromHwnd(this.Handle))
+        {
+          PaintEventArgs e = new PaintEventArgs(g, new Rectangle(0, 0, this.Width, this.Height));
+          this.OnPaint(e);
+        }
       }
     }
     protected override void OnPaint(PaintEventArgs e)

@@ -145,6 +145,20 @@ namespace Tests.GarvoDor
         }
 
         [Fact]
+        public void FastPlayWithoutFramesShowsNothingAndEnds()
+        {
+            FramePlayer player = new FramePlayer(new ImageTableEx { FrameList = new List<DateTime>() });
+            List<int> shown = new List<int>();
+            player.GotFrame += (s, e) => { lock (shown) shown.Add(e.FrameInformation.Position); };
+            player.SetLastPlayPosition(new ImageTableEx.MinuteFrameInformation { Position = 2 });
+            player.SetPlaySpeed(5);
+            player.Play(1, FramePlayer.PlayDirection.Forward);
+            System.Threading.Thread.Sleep(300);
+            lock (shown) Assert.Empty(shown);
+            Assert.False(player.IsPlaying());
+        }
+
+        [Fact]
         public void ReversePlayRunsToTheFirstFrameAndEnds()
         {
             List<int> shown = new List<int>();

@@ -14,8 +14,12 @@ namespace Tests.ValriRen
         [Fact]
         public void OnlyTheFirstSingleApplicationCheckRuns()
         {
-            Assert.True(SingleApplication.Run());
-            Assert.False(SingleApplication.Run());
+            // Another program that uses this library holds the library's name.
+            using (new System.Threading.Mutex(true, "Global\\" + Path.GetFileName(typeof(SingleApplication).Assembly.Location)))
+            {
+                Assert.True(SingleApplication.Run());
+                Assert.False(SingleApplication.Run());
+            }
         }
 
         [Fact]

@@ -26,6 +26,21 @@ namespace Tests.ValriRen
         }
 
         [Fact]
+        public void CopyFileFailsForAMissingSourceAndEmptiesTheTargetForAnEmptyOne()
+        {
+            string source = Path.GetTempFileName(), target = Path.GetTempFileName();
+            File.WriteAllText(target, "old");
+            BinaryFile file = new BinaryFile();
+
+            Assert.False(file.CopyFile(source + ".missing", target, true));
+            Assert.NotEmpty(file.ErrorMessage);
+            Assert.True(file.CopyFile(source, target, true));
+            Assert.Equal(0, new FileInfo(target).Length);
+            File.Delete(source);
+            File.Delete(target);
+        }
+
+        [Fact]
         public void CopyFileStopsWhenProgressCancels()
         {
             string source = Path.GetTempFileName(), target = Path.GetTempFileName();

@@ -90,6 +90,22 @@ namespace Tests.ValriRen
         }
 
         [Fact]
+        public void DrawingFewerBlocksDropsASelectionBeyondThem()
+        {
+            WithBar((bar, container) =>
+            {
+                bar.SetAllBlocksVisible();
+                bar.SelectBlock(20, false);
+                bar.Count = 10;
+                bar.Draw(container);
+
+                bar.SetAllBlocksVisible();
+                ((Button)bar.GetBlock(3)).PerformClick();
+                Assert.Equal(3, bar.GetSelectedBlock());
+            });
+        }
+
+        [Fact]
         public void ResizingTheContainerFitsTheBlocksAndTipsCanBeSet()
         {
             WithBar((bar, container) =>
@@ -98,7 +114,7 @@ namespace Tests.ValriRen
                 Assert.Equal(14, bar.BlockSize.Width);
                 Assert.Equal(382, bar.BackPanel.Width);
                 container.Width = 50;
-                Assert.Equal(6, bar.BlockSize.Width);
+                Assert.Equal(5, bar.BlockSize.Width);
 
                 bar.UpdateToolTips(new[] { "midnight", "one" });
                 bar.UpdateToolTips(new string[25]);

@@ -67,6 +67,12 @@ namespace Tests.ValriRen
                 Assert.Equal(new[] { "A", "C", "D", "B", "E" }, Names(grid));
                 Raise(grid, "OnDragDrop", new DragEventArgs(new DataObject("text"), 0, drop.X, drop.Y, DragDropEffects.Move, DragDropEffects.Move));
                 Assert.Equal(new[] { "A", "C", "D", "B", "E" }, Names(grid));
+                // A row of another grid is left where it is.
+                DataGridView other = new DataGridView();
+                other.Columns.Add("Name", "Name");
+                other.Rows.Add("X");
+                Raise(grid, "OnDragDrop", new DragEventArgs(new DataObject(other.Rows[0]), 0, drop.X, drop.Y, DragDropEffects.Move, DragDropEffects.Move));
+                Assert.Equal(new[] { "A", "C", "D", "B", "E" }, Names(grid));
             }
         }
 

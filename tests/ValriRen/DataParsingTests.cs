@@ -54,6 +54,9 @@ namespace Tests.ValriRen
             Assert.Equal("pre", parsing.BalancePreceedingAnExtract);
 
             Assert.Empty(new DataParsing().Parse(new[] { Criteria(DataParseActions.ExtractWithEndWith, "<", ">") }, "no match"));
+            Assert.Empty(new DataParsing().Parse(new[] { Criteria(DataParseActions.ExtractWithEndWithLength, "AB", "0") }, "AB12"));
+            Assert.Empty(new DataParsing().Parse(new[] { Criteria(DataParseActions.ExtractWithEndWithLength, "AB", "-1") }, "AB12"));
+            Assert.Empty(new DataParsing().Parse(new[] { Criteria(DataParseActions.ExtractWithEndWith, "", ">") }, ">ab"));
         }
 
         [Fact]

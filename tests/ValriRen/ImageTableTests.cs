@@ -36,6 +36,27 @@ namespace Tests.ValriRen
         }
 
         [Fact]
+        public void AnotherCameraAndTheLastHourOrMinuteOfARangeCount()
+        {
+            ImageTable table = Recorded();
+            table.Add(Day, new bool[24], 0);
+
+            Assert.True(table.DayHasImages(Day));
+            Assert.True(table.HourHasImages(Day, 1));
+            Assert.True(table.HourHasImages(Day.AddMinutes(-90), Day.AddMinutes(10), 1));
+            Assert.True(table.MinuteHasImages(Day.AddSeconds(56 * 60 + 50), Day.AddSeconds(58 * 60 + 10), 1));
+        }
+
+        [Fact]
+        public void TablesSurviveBinarySerialization()
+        {
+            MonthTable months = new MonthTable();
+            months.Add(Day, Recorded());
+            MonthTable copy = (MonthTable)new global::ValriRen.Utilities.XML.Binary.Serialize().CloneObject(months);
+            Assert.True(copy.GetTable(Day).MinuteHasImages(Day.AddMinutes(58), 1));
+        }
+
+        [Fact]
         public void CachedFlagsFollowWhatWasWritten()
         {
             ImageTable table = new ImageTable(1);

@@ -15,7 +15,9 @@ namespace Tests.ValriRen
             Networking networking = new Networking();
             IPAddress address = IPAddress.Parse(networking.GetIPAddress());
             Assert.Equal(System.Net.Sockets.AddressFamily.InterNetwork, address.AddressFamily);
-            Assert.Equal(NetworkInterface.GetAllNetworkInterfaces()[0].GetPhysicalAddress().ToString(), networking.GetMACAddress());
+            // The loopback interface, listed first here, has no address of its own.
+            string mac = networking.GetMACAddress();
+            Assert.Contains(NetworkInterface.GetAllNetworkInterfaces(), n => n.OperationalStatus == OperationalStatus.Up && n.NetworkInterfaceType != NetworkInterfaceType.Loopback && n.GetPhysicalAddress().ToString() == mac);
         }
 
         [Fact]

@@ -62,5 +62,20 @@ namespace Tests.ValriRen
             Assert.Null(binary.FromArray(new byte[] { 1, 2, 3 }));
             Assert.NotEmpty(binary.ErrorMessage);
         }
+
+        [Fact]
+        public void BinaryDataBuildsNoFrameworkClassBeyondPlainData()
+        {
+            BinarySerialize binary = new BinarySerialize();
+            Dictionary<string, int[]> plain = new Dictionary<string, int[]> { { "a", new[] { 1 } } };
+            Assert.Equal(plain, binary.FromArray(binary.ToArray(plain)));
+
+            Assert.Null(binary.FromArray(binary.ToArray(new System.Text.StringBuilder("text"))));
+            Assert.Contains("System.Text.StringBuilder", binary.ErrorMessage);
+            string file = Path.GetTempFileName();
+            Assert.True(binary.ToDisk(file, new List<object> { new System.Text.StringBuilder("text") }, true));
+            Assert.Null(new BinarySerialize().FromDisk(file));
+            File.Delete(file);
+        }
     }
 }

@@ -41,6 +41,30 @@ namespace Tests.ValriRen
         }
 
         [Fact]
+        public void AnEntryRefreshedDuringACheckIsKept()
+        {
+            TimedHashTable table = new TimedHashTable { CheckInterval = 50, ExpirationTime = TimeSpan.FromHours(1) };
+            List<object> expired = new List<object>();
+            ManualResetEvent done = new ManualResetEvent(false);
+            // Both entries expire in the same check; the first one's handler writes the other.
+            table.TimeExpired += (s, e) =>
+            {
+                lock (expired) expired.Add(e.Key);
+                table[(string)e.Key == "a" ? "b" : "a"] = 0;
+            };
+            table.AfterTimeExpired += (s, e) => done.Set();
+            table.Add("a", 1);
+            table.Add("b", 2);
+            table.AdjustExpirationTime("a", DateTime.Now.AddSeconds(-1));
+            table.AdjustExpirationTime("b", DateTime.Now.AddSeconds(-1));
+
+            Assert.True(done.WaitOne(5000));
+            Thread.Sleep(300);
+            lock (expired) Assert.Single(expired);
+            Assert.Single(table);
+        }
+
+        [Fact]
         public void WritesAndAdjustmentsMoveTheDeadline()
         {
             TimedHashTable table = new TimedHashTable { CheckInterval = 50, ExpirationTime = TimeSpan.FromMilliseconds(300) };

@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using ValriRen.FFMPEG;
 using Xunit;
 
@@ -73,6 +75,32 @@ namespace Tests.ValriRen
             Assert.False(new VideoFileFrameIndexTable().FromStringArray(text));
             Assert.False(new VideoFileFrameIndexTable().FromStringArray(text.Take(10).ToArray()));
             Assert.False(new VideoFileFrameIndexTable().FromByteArray(new byte[0]));
+        }
+
+        [Fact]
+        public void AnIndexWrittenUnderOneCultureReadsTheSameUnderAnother()
+        {
+            // Thai dates count Buddhist years; German decimals have a comma.
+            Func<string, string, VideoFileFrameIndexTable> write_and_read = (write, read) =>
+            {
+                CultureInfo culture = CultureInfo.CurrentCulture;
+                try
+                {
+                    byte[] data;
+                    Thread.CurrentThread.CurrentCulture = new CultureInfo(write);
+                    Assert.True(Table().ToByteArray(out data));
+                    Thread.CurrentThread.CurrentCulture = new CultureInfo(read);
+                    VideoFileFrameIndexTable table = new VideoFileFrameIndexTable();
+                    Assert.True(table.FromByteArray(data));
+                    return table;
+                }
+                finally
+                {
+                    Thread.CurrentThread.CurrentCulture = culture;
+                }
+            };
+            Assert.Equal(Table().TimeIndex, write_and_read("th-TH", "th-TH").TimeIndex);
+            Assert.Equal(1.5m, write_and_read("de-DE", "en-US").DurationInSeconds);
         }
     }
 
@@ -151,11 +179,33 @@ namespace Tests.ValriRen
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("ffmpeg", "-v error -f lavfi -i testsrc=duration=2:size=160x120:rate=10 -pix_fmt yuv420p " + file) { UseShellExecute = false }).WaitForExit();
             Bitmap bitmap;
 
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
             Assert.True(FrameExtractor.ExtractOneFrame("ffmpeg", file, 1.5m, out bitmap));
+            Thread.CurrentThread.CurrentCulture = culture;
             Assert.Equal(new Size(160, 120), bitmap.Size);
             Assert.False(FrameExtractor.ExtractOneFrame("ffmpeg", file + ".missing", 0, out bitmap));
             Assert.Null(bitmap);
             File.Delete(file);
+        }
+
+        [Fact]
+        public void MuchTextOnStandardErrorDoesNotStopTheFrame()
+        {
+            // Stands for an ffmpeg that logs more than a pipe holds before it writes the frame.
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            string frame = Path.Combine(folder, "frame.png"), script = Path.Combine(folder, "ffmpeg");
+            new Bitmap(8, 6).Save(frame, System.Drawing.Imaging.ImageFormat.Png);
+            File.WriteAllText(script, "#!/bin/sh\nhead -c 300000 /dev/zero | tr '\\0' x >&2\ncat '" + frame + "'\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + script).WaitForExit();
+            Bitmap bitmap = null;
+
+            System.Threading.Tasks.Task<bool> extract = System.Threading.Tasks.Task.Run(() => FrameExtractor.ExtractOneFrame(script, "video.mp4", 0, out bitmap));
+            Assert.True(extract.Wait(10000));
+            Assert.True(extract.Result);
+            Assert.Equal(new Size(8, 6), bitmap.Size);
+            Directory.Delete(folder, true);
         }
 
         [Fact]

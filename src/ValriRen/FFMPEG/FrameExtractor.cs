@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 
@@ -21,9 +22,9 @@ namespace ValriRen.FFMPEG
             Process p = new Process();
 
             p.StartInfo.FileName = ffmpeg_exe_path;
-            // Decimal concatenation uses the current culture, so a comma decimal separator can
-            // reach the command line.
-            p.StartInfo.Arguments = "-ss " + seconds + " -i \"" + video_filename + "\" -vframes 1 -f image2 -";
+            // The seconds are written with a point whatever the current culture, as ffmpeg reads
+            // them.
+            p.StartInfo.Arguments = "-ss " + seconds.ToString(CultureInfo.InvariantCulture) + " -i \"" + video_filename + "\" -vframes 1 -f image2 -";
             p.EnableRaisingEvents = false;
             p.StartInfo.UseShellExecute = false;
             p.StartInfo.CreateNoWindow = true;
@@ -35,6 +36,9 @@ namespace ValriRen.FFMPEG
             {
 
                 StreamReader error_reader = p.StandardError;
+                // Standard error is read while standard output is, so that ffmpeg never waits on a
+                // full error pipe.
+                System.Threading.Tasks.Task<string> error_text = error_reader.ReadToEndAsync();
                 Stream standard_out_stream = p.StandardOutput.BaseStream;
                 BinaryReader standard_out_binary_reader = new BinaryReader(standard_out_stream);
 
@@ -44,9 +48,7 @@ namespace ValriRen.FFMPEG
                 {
                     byte[] data = new byte[0];
 
-                    // Reads until end of stream; standard error is redirected but only read after
-                    // the process exits, so heavy stderr output can fill the pipe and stall the
-                    // process.
+                    // Reads until end of stream.
                     do
                     {
                         data = standard_out_binary_reader.ReadBytes(1024);
@@ -56,6 +58,8 @@ namespace ValriRen.FFMPEG
                 catch (Exception)
                 {
                     success = false;
+                    // A partial image is not decoded.
+                    binary_image_stream = null;
                 }
         
                 standard_out_binary_reader.Close();
@@ -64,22 +68,27 @@ namespace ValriRen.FFMPEG
              
 
                 p.WaitForExit();
+                error_text.Wait();
                 p.Close();
 
                 if (binary_image_stream != null)
                 {
                     if (binary_image_stream.Length > 0)
                     {
-                        // The stream is not rewound after writing, and Image.FromStream normally
-                        // expects the stream to stay open for the bitmap's lifetime, yet it is
-                        // closed right away.
-                        bitmap = (Bitmap)Image.FromStream(binary_image_stream);
+                        // The stream is rewound for decoding. The bitmap is a copy, because an
+                        // image from a stream needs that stream open for its lifetime, and this
+                        // one is closed right away.
+                        binary_image_stream.Position = 0;
+                        using (Image image = Image.FromStream(binary_image_stream))
+                        {
+                            bitmap = new Bitmap(image);
+                        }
                         binary_image_stream.Close();
                         success = (bitmap != null);
 
                     }
                 }
-                string output = error_reader.ReadToEnd();
+                string output = error_text.Result;
                 error_reader.Close();
                 
             }

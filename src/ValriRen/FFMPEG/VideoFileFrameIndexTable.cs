@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using System.IO;
 using ValriRen.Utilities.XML.Binary;
@@ -170,10 +171,9 @@ namespace ValriRen.FFMPEG
                 sindex = new string[_reserved_header_info_count + TimeIndex.Count];
 
                 sindex[0] = TotalFrames.ToString();
-                // Written with the current culture's decimal separator and read back with
-                // Convert.ToDecimal under the same rule, so a file may not load under a different
-                // culture.
-                sindex[1] = DurationInSeconds.ToString();
+                // Written and read back with the invariant culture's decimal point, so a file
+                // loads under any culture.
+                sindex[1] = DurationInSeconds.ToString(CultureInfo.InvariantCulture);
                 sindex[2] = FPS.ToString();
                 sindex[3] = CameraNumber.ToString();
                 sindex[4] = IndexVersion.ToString();
@@ -182,9 +182,9 @@ namespace ValriRen.FFMPEG
 
                 for (int i = 0; i < TimeIndex.Count; i++)
                 {
-                    // Timestamps are stored to the millisecond as 17 digits, e.g.
-                    // 20240102030405123; finer ticks are dropped on save.
-                    sindex[_reserved_header_info_count + i] = TimeIndex[i].ToString(DATETIME_FORMAT);
+                    // Timestamps are stored to the millisecond as 17 digits of the Gregorian
+                    // calendar, e.g. 20240102030405123; finer ticks are dropped on save.
+                    sindex[_reserved_header_info_count + i] = TimeIndex[i].ToString(DATETIME_FORMAT, CultureInfo.InvariantCulture);
                 }
 
                 success = true;
@@ -295,7 +295,7 @@ namespace ValriRen.FFMPEG
                 if (sindex.Length > _reserved_header_info_count)
                 {
                     TotalFrames = Convert.ToInt32(sindex[0]);
-                    DurationInSeconds = Convert.ToDecimal(sindex[1]);
+                    DurationInSeconds = Convert.ToDecimal(sindex[1], CultureInfo.InvariantCulture);
                     FPS = Convert.ToInt32(sindex[2]);
                     CameraNumber = Convert.ToInt32(sindex[3]);
 
@@ -310,14 +310,14 @@ namespace ValriRen.FFMPEG
                         _ParseExtendedData(sindex[6]);
                     }
 
-                    // Reads TotalFrames timestamps. If the header claims more frames than the
-                    // array holds, indexing past the end throws rather than returning false.
+                    // Reads TotalFrames timestamps in place of any held before. If the header claims
+                    // more frames than the array holds, indexing past the end throws rather than
+                    // returning false.
+                    TimeIndex.Clear();
                     for (int i = 0; i < TotalFrames; i++)
                     {
                         DateTime pts = DateTime.MinValue;
-                        // Stops at the first unparseable timestamp. TimeIndex is appended to, not
-                        // cleared, so a table that already holds entries fails Validate
-                        // afterwards.
+                        // Stops at the first unparseable timestamp.
                         success = _TryParseDataTime(sindex[i + _reserved_header_info_count], out pts);
 
                         if (success)

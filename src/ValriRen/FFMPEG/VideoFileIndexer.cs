@@ -170,7 +170,8 @@ namespace ValriRen.FFMPEG
                 }
 
             }
-            while (n > 0 && n == buffer.Length);
+            // A short read is not the end: only a read of nothing is.
+            while (n > 0);
 
             gzip_compressed.Close();
 
@@ -181,11 +182,12 @@ namespace ValriRen.FFMPEG
         bool _AppendData(string filename, byte[] data)
         {
             bool success = false;
+            FileStream fs2 = null;
 
             try
             {
                 //copy index to end of file.  write a marker
-                FileStream fs2 = new FileStream(filename, FileMode.Open, FileAccess.Write);
+                fs2 = new FileStream(filename, FileMode.Open, FileAccess.Write);
                 BinaryWriter bw = new BinaryWriter(fs2);
                 // Seeks to the end so the existing video bytes are left untouched.
                 // OriginalFileLength is taken before anything is written and is later the
@@ -217,6 +219,8 @@ namespace ValriRen.FFMPEG
             }
             catch (Exception)
             {
+                // A failed write still releases the file.
+                try { if (fs2 != null) fs2.Dispose(); } catch (Exception) { }
             }
 
             return success;

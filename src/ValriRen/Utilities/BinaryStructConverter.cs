@@ -42,9 +42,8 @@ namespace ValriRen.Utilities
             {
                 int size = Marshal.SizeOf(typeof(T));
                 ptr = Marshal.AllocHGlobal(size);
-                // The buffer is freshly allocated, so passing true asks the marshaler to destroy
-                // contents that were never initialized.
-                Marshal.StructureToPtr(obj, ptr, true);
+                // The buffer is freshly allocated, so there are no old contents to destroy.
+                Marshal.StructureToPtr(obj, ptr, false);
                 byte[] bytes = new byte[size];
                 Marshal.Copy(ptr, bytes, 0, size);
                 return bytes;

@@ -150,7 +150,7 @@ namespace ValriRen.Utilities
                         {
                             // When a switch appears more than once, the first one wins and later
                             // values are dropped.
-                            if (!_Arguments.ContainsKey(_UnModified.Arguments[i].Substring(1)))
+                            if (!_Arguments.ContainsKey(_RemoveUnwantedChars(_UnModified.Arguments[i].Substring(1))))
                             {
                                 _Arguments.Add(
                                     _RemoveUnwantedChars(_UnModified.Arguments[i].Substring(1))

@@ -53,9 +53,10 @@ namespace ValriRen.Utilities
             //If nics has a length > 0 then the host has network intercafe to retrieve the address from
             if (nics.Length > 0)
             {
-                // The first interface is used as listed, whichever kind it is, so the value can be
-                // empty or belong to a loopback or virtual adapter.
-                macaddress = nics[0].GetPhysicalAddress().ToString();
+                // The first working interface with an address of its own is used; loopback and
+                // tunnel interfaces have none.
+                NetworkInterface nic = nics.FirstOrDefault(n => n.OperationalStatus == OperationalStatus.Up && n.NetworkInterfaceType != NetworkInterfaceType.Loopback && n.NetworkInterfaceType != NetworkInterfaceType.Tunnel && n.GetPhysicalAddress().GetAddressBytes().Length > 0);
+                macaddress = nic == null ? string.Empty : nic.GetPhysicalAddress().ToString();
             }
 
             return macaddress;

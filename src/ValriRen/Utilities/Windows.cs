@@ -72,7 +72,8 @@ namespace ValriRen.Utilities
         {
             bool success = true;
             // SetWindowPos returns zero on failure, so a zero result is reported as false.
-            IntPtr position_result = SetWindowPos(hwnd, 0, x, y, width, height, 0x45);
+            // SWP_NOZORDER | SWP_SHOWWINDOW: the window takes both the new position and size.
+            IntPtr position_result = SetWindowPos(hwnd, 0, x, y, width, height, 0x44);
 
             if (position_result == IntPtr.Zero)
             {

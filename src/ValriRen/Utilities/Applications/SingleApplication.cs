@@ -180,7 +180,10 @@ namespace ValriRen.Utilities.Applications
 
         private static bool IsAlreadyRunning()
         {
-            string strLoc = Assembly.GetExecutingAssembly().Location;
+            // The program's own file, not this library's, names the mutex. A host with no program
+            // assembly, such as a test runner, gives the name of its application domain.
+            Assembly program = Assembly.GetEntryAssembly();
+            string strLoc = program == null ? AppDomain.CurrentDomain.FriendlyName : program.Location;
             FileSystemInfo fileInfo = new FileInfo(strLoc);
             string sExeName = fileInfo.Name;
             bool bCreatedNew;

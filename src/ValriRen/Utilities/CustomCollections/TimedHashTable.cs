@@ -38,8 +38,8 @@ namespace ValriRen.Utilities.CustomCollections
         public int CheckInterval
         {
             get { return (_CheckInterval); }
-            // Read only when the timer is first created, so a change after the first Add has no
-            // effect.
+            // Read when the timer is first created and at the end of each check, so a change
+            // after the first Add applies from the next check on.
             set { _CheckInterval = value; }
         }
         public TimeSpan ExpirationTime
@@ -211,9 +211,9 @@ namespace ValriRen.Utilities.CustomCollections
                 _t = new System.Threading.Timer(
                     new TimerCallback(_timer_tick));
 
-                // First check comes one CheckInterval after creation, then repeats at that
-                // interval on a thread-pool thread.
-                _t.Change(_CheckInterval, _CheckInterval);
+                // First check comes one CheckInterval after creation, on a thread-pool thread. Each
+                // check sets the next one when it ends, so two checks never run at once.
+                _t.Change(_CheckInterval, Timeout.Infinite);
             }
         }
         /// <summary>
@@ -250,14 +250,16 @@ namespace ValriRen.Utilities.CustomCollections
                 ea.Key = expired_items[i];
                 ea.Value = this[expired_items[i]];
                 bool expired = false;
+                bool refreshed = false;
                 lock (SyncRoot)
                 {
-                    // The key may have been removed between the two lock sections; then
-                    // TimeExpired is not raised for it.
+                    // The key may have been removed or given a later deadline between the two lock
+                    // sections; then TimeExpired is not raised for it.
                     if (_expiration_times.Contains(expired_items[i]))
                     {
                         ea.ExpirationTime = (DateTime)_expiration_times[expired_items[i]];
-                        expired = true;
+                        refreshed = DateTime.Compare(DateTime.Now, ea.ExpirationTime) < 0;
+                        expired = !refreshed;
                     }
                 }
                 // raise event related to identifier expiring
@@ -266,8 +268,9 @@ namespace ValriRen.Utilities.CustomCollections
                     TimeExpired(this, ea);
                 }
 
-                // remove identifier from table unless the cancel is set in the event handler
-                if (!ea.CancelRemoval)
+                // remove identifier from table unless the cancel is set in the event handler, or
+                // the entry was refreshed
+                if (!ea.CancelRemoval && !refreshed)
                 {
                     if (this.ContainsKey(expired_items[i]))
                     {
@@ -279,6 +282,7 @@ namespace ValriRen.Utilities.CustomCollections
                     }
                 }
             }
+            _t.Change(_CheckInterval, Timeout.Infinite);
         }
     }
 }

@@ -103,17 +103,20 @@ namespace ValriRen.Utilities.Drive
         private void DoDiskInserted(object drive_info)
         {
             DriveInfo drive = (DriveInfo)drive_info;
-            if (DiskInsertedEvent != null)
+            // Read once, so a handler that leaves meanwhile cannot make it null.
+            DiskInsertedDelegate handler = DiskInsertedEvent;
+            if (handler != null)
             {
-                DiskInsertedEvent(drive);
+                handler(drive);
             }
         }
         private void DoDiskEjected(object drive_info)
         {
             DriveInfo drive = (DriveInfo)drive_info;
-            if(DiskEjectedEvent!=null)
+            DiskEjectedDelegate handler = DiskEjectedEvent;
+            if(handler!=null)
             {
-                DiskEjectedEvent(drive);
+                handler(drive);
             }
         }
 

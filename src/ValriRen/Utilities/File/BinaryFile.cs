@@ -129,6 +129,10 @@ namespace ValriRen.Utilities.File
                         (int)Math.Ceiling((double)_Size / (double)_BufferSize);
                     func_status = true;
                 }
+                else
+                {
+                    _ErrorMessage = "File Not Found";
+                }
             }
             catch (SystemException ex)
             {
@@ -397,7 +401,7 @@ namespace ValriRen.Utilities.File
         }
         /// <summary>
         /// Copies in blocks of BufferSize. Returns true only when ErrorMessage is still empty at
-        /// the end, so a missing source with no exception gives true.
+        /// the end; a missing source sets it.
         /// </summary>
         public bool CopyFile(string source_file, string target_file, bool overwrite)
         {
@@ -411,13 +415,13 @@ namespace ValriRen.Utilities.File
 
             if (status)
             {
-                byte[]  buffer;
-                // The target is created only after a first block is read, so an empty source
-                // leaves no target file.
-                status = ReadNext(out buffer);
+                byte[]  buffer = null;
+                // The target is created before the first block is read, so an empty source
+                // leaves an empty target file.
+                status = StartWrite(target_file, overwrite);
                 if (status)
                 {
-                    status = StartWrite(target_file, overwrite);
+                    status = ReadNext(out buffer);
                 }
                 while (status)
                 {

@@ -14,9 +14,10 @@ namespace ValriRen.Utilities.Math
             RNGCryptoServiceProvider Gen = new RNGCryptoServiceProvider();
             Byte[] Data = new Byte[4];
             Gen.GetBytes(Data);
-            // Math.Abs throws OverflowException if the bytes form int.MinValue. For the range
-            // 1..6, the result is Value % 6 + 1.
-            int Value = System.Math.Abs(BitConverter.ToInt32(Data, 0));
+            Gen.Dispose();
+            // The sign bit is dropped, so every four bytes give a value from 0 to int.MaxValue. For
+            // the range 1..6, the result is Value % 6 + 1.
+            int Value = BitConverter.ToInt32(Data, 0) & int.MaxValue;
             int random_number = (Value % (MaxValue - MinValue + 1) + MinValue);
             
             return random_number;

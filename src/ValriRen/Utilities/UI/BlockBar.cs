@@ -207,6 +207,8 @@ namespace ValriRen.Utilities.UI
                 {
                     _parent.Controls.Remove(_panel);
                 }
+                // The old container no longer resizes this bar.
+                _parent.Resize -= new EventHandler(_parent_Resize);
             }
 
             // Before we re-draw, clear all the previous controls out
@@ -238,7 +240,7 @@ namespace ValriRen.Utilities.UI
             for (int count = 0; count < Count; count++)
             {
                 // Only Button, Label and PictureBox are built. Types are compared by name, so any
-                // other BlockType creates no blocks and GetBlock below returns null.
+                // other BlockType creates no blocks, and the loops below skip them.
                 if (BlockType.Name == typeof(Button).Name)
                 {
                     Button b = new Button();
@@ -265,6 +267,7 @@ namespace ValriRen.Utilities.UI
             for (int count = 0; count < Count; count++)
             {
                 Control b = GetBlock(count);
+                if (b == null) continue;
                 b.Name = count.ToString();
                 // The Tag holds the int index that click, hover and tooltip lookups cast back
                 // from.
@@ -330,9 +333,10 @@ namespace ValriRen.Utilities.UI
             // Set us up some blocks on our panel and do some drawing..
             for (int count = 0; count < Count; count++)
             {
-                // Blocks are found by name, and the name is their index as text, so this relies on
-                // _InitializeBar having created a block named for every index below Count.
+                // Blocks are found by name, and the name is their index as text. An index that
+                // _InitializeBar made no block for, as after Count grows without a Draw, is skipped.
                 Control b = _panel.Controls[count.ToString()];
+                if (b == null) continue;
                 _SetColours(b, false);
 
                 // Blocks are readjusted, use the first block as the template
@@ -462,7 +466,8 @@ namespace ValriRen.Utilities.UI
                 // a search from its old index. With AutoSelection set to None, the bar is left
                 // with nothing selected.
                 Control b = GetBlock(_selected);
-                if (b.Visible == false)
+                // A selection left from before a Draw with a smaller Count has no block.
+                if (b == null || b.Visible == false)
                 {
                     int old_index = _selected;
                     ClearSelected();
@@ -636,7 +641,8 @@ namespace ValriRen.Utilities.UI
             if (IsABlockSelected())
             {
                 Control b = _panel.Controls[_selected.ToString()];
-                _SetColours(b, false);
+                if (b != null)
+                    _SetColours(b, false);
                 _selected = -1;
             }
         }
@@ -698,6 +704,7 @@ namespace ValriRen.Utilities.UI
                 if (_ValidatePrequsites())
                 {
                     _Generate();
+                    ret_val = true;
                 }
 
                 return ret_val;
@@ -714,10 +721,10 @@ namespace ValriRen.Utilities.UI
                 _all_possible_container_widths = new int[3000]; // Assume 3K resolution
                 _all_possible_block_widths = new int[_all_possible_container_widths.Length];
 
-                // counter is incremented before use, so widths run from MinimumBlockWidth + 1 to
+                // counter is incremented before use, so widths run from MinimumBlockWidth to
                 // MaximumBlockWidth inclusive. With min 5, max 50, 24 blocks and padding 2,
-                // entries go from (8 * 24) - 2 = 190 to (52 * 24) - 2 = 1246.
-                int counter = min_width;
+                // entries go from (7 * 24) - 2 = 166 to (52 * 24) - 2 = 1246.
+                int counter = min_width - 1;
                 int index = 0;
 
                 while (true)

@@ -55,7 +55,8 @@ namespace ValriRen.Utilities.UI
                     /// only do it if I have rowIndexFromMouseDown in the excluding range
                     /// etc.
                     
-                    if (rowToMove != null && rowIndexFromMouseDown < row_count)
+                    // A row of another grid is not moved here.
+                    if (rowToMove != null && rowToMove.DataGridView == _data_grid_view && rowIndexFromMouseDown < row_count)
                     {
                         _data_grid_view.Rows.RemoveAt(rowIndexFromMouseDown);
                         _data_grid_view.Rows.Insert(rowIndexOfItemUnderMouseToDrop, rowToMove);

@@ -65,7 +65,8 @@ namespace ValriRen.Utilities.UI
             // Draw a bar with the specified height/width.
             if(progress > 0.0)
             {
-                g.FillRectangle(new SolidBrush(Color.FromArgb(163, 189, 242)), cellBounds.X + 2, cellBounds.Y + 2, Convert.ToInt32(progress * cellBounds.Width - 4), cellBounds.Height - 4);
+                using (Brush barBrush = new SolidBrush(Color.FromArgb(163, 189, 242)))
+                    g.FillRectangle(barBrush, cellBounds.X + 2, cellBounds.Y + 2, Convert.ToInt32(progress * cellBounds.Width - 4), cellBounds.Height - 4);
                 g.DrawString(i.ToString() + "%", cellStyle.Font, foregroundBrush, (float) cellBounds.X + 6,(float) cellBounds.Y + 2);
             } 
             else
@@ -76,7 +77,8 @@ namespace ValriRen.Utilities.UI
                 {
                     if (this.DataGridView.CurrentRow.Index == rowIndex)
                     {
-                        g.DrawString(i.ToString() + "%", cellStyle.Font, new SolidBrush(cellStyle.SelectionForeColor), (float)cellBounds.X + 6, (float)cellBounds.Y + 2);
+                        using (Brush selectionBrush = new SolidBrush(cellStyle.SelectionForeColor))
+                            g.DrawString(i.ToString() + "%", cellStyle.Font, selectionBrush, (float)cellBounds.X + 6, (float)cellBounds.Y + 2);
                     }
                     else
                     {
@@ -85,6 +87,8 @@ namespace ValriRen.Utilities.UI
                     }
                 }
             }
+            backgroundBrush.Dispose();
+            foregroundBrush.Dispose();
         }
     }
 }

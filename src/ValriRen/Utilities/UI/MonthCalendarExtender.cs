@@ -109,10 +109,12 @@ namespace ValriRen.Utilities.UI
             if (m.Msg == WM_PAINT) //WM_PAINT 
             {
                 // Paints through a Graphics taken from the handle because the native control does
-                // not raise OnPaint by itself.
-                Graphics g = Graphics.FromHwnd(this.Handle);
-                PaintEventArgs pe = new PaintEventArgs(g, new Rectangle(0, 0, this.Width, this.Height));
-                this.OnPaint(pe);
+                // not raise OnPaint by itself. It is released after each paint.
+                using (Graphics g = Graphics.FromHwnd(this.Handle))
+                {
+                    PaintEventArgs pe = new PaintEventArgs(g, new Rectangle(0, 0, this.Width, this.Height));
+                    this.OnPaint(pe);
+                }
             }
         }
 
@@ -209,8 +211,8 @@ namespace ValriRen.Utilities.UI
         private void SetDayBoxSize()
         {            
             // Finds the day grid by hit testing at x=1: it walks down from _dayTop to the first
-            // row of dates, then up from the bottom.
-            int curHeight = this.Height;
+            // row of dates, then up from the bottom row of pixels.
+            int curHeight = this.Height - 1;
             // Get down
             while (this.HitTest(1, this._dayTop).HitArea != HitArea.Date 
                 && this.HitTest(1, this._dayTop).HitArea != HitArea.PrevMonthDate

@@ -180,6 +180,7 @@ namespace ValriRen.Server.Bratelio.ClientUtilities
         /// Setting Enabled always marks the day as cached, even when the value is false, so writing
         /// "no images" counts as loaded data.
         /// </summary>
+        [Serializable()]
         private class Days
         {
             public bool Enabled
@@ -363,8 +364,7 @@ namespace ValriRen.Server.Bratelio.ClientUtilities
         public void Add(DateTime date, bool[] hours, int camera)
         {
             var day = date.Day - 1;
-            // The day's Enabled flag reflects only this one camera, so it can clear a day that
-            // another camera has marked.
+            // The day stays enabled while another camera has an hour with images.
             _days[day].Enabled = _IsAnyTrue(hours);
             int max_hour = hours.GetUpperBound(0) + 1;
             if (max_hour > 24)
@@ -374,6 +374,16 @@ namespace ValriRen.Server.Bratelio.ClientUtilities
             for (var h = 0; h < max_hour; h++)
             {
                 _days[day].Hours[h, camera].Enabled = hours[h];
+            }
+            for (int c = 0; c < _max_cameras; c++)
+            {
+                for (var h = 0; h < 24; h++)
+                {
+                    if (c != camera && _days[day].Hours[h, c].Enabled)
+                    {
+                        _days[day].Enabled = true;
+                    }
+                }
             }
         }
         public void Add(DateTime date, int camera, bool[] minute)
@@ -517,9 +527,8 @@ namespace ValriRen.Server.Bratelio.ClientUtilities
             if ((to_date.Date == from_date.Date) && (to_date >= from_date))
             {
                 var diff = to_date.Subtract(from_date);
-                // Whole hours are truncated; for example 10:30 to 12:10 gives 1, so 10:30 and
-                // 11:30 are checked and hour 12 is not.
-                int hours = (int)diff.TotalHours;
+                // Counts the hours on the clock, so 10:30 to 12:10 checks hours 10, 11 and 12.
+                int hours = to_date.Hour - from_date.Hour;
                 for (int h = 0; h <= hours; h++)
                 {
                     exists = HourHasImages(from_date.AddHours(h), camera);
@@ -541,7 +550,8 @@ namespace ValriRen.Server.Bratelio.ClientUtilities
             if ((to_date.Date == from_date.Date) && (to_date >= from_date))
             {
                 var diff = to_date.Subtract(from_date);
-                int minutes = (int)diff.TotalMinutes;
+                // Counts the minutes on the clock, so 10:30:50 to 10:32:10 checks minute 32 too.
+                int minutes = (to_date.Hour * 60 + to_date.Minute) - (from_date.Hour * 60 + from_date.Minute);
                 for (int m = 0; m <= minutes; m++)
                 {
                     exists = MinuteHasImages(from_date.AddMinutes(m), camera);

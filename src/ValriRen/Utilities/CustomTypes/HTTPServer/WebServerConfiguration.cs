@@ -54,7 +54,7 @@ namespace ValriRen.Utilities.CustomTypes.HTTPServer
                     for (int i = 0; i < FolderParameters.Count; i++)
                     {
                         // No break, so if several entries match, the last one's path wins.
-                        if (FolderParameters[i].Name.ToLower() == ROOT_FOLDER_NAME)
+                        if (FolderParameters[i] != null && FolderParameters[i].Name.ToLower() == ROOT_FOLDER_NAME)
                         {
                             func_status = FolderParameters[i].Path;
                         }

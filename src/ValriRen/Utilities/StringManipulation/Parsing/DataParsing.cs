@@ -475,9 +475,9 @@ namespace ValriRen.Utilities.StringManipulation.Parsing
                 }
                 else
                 {
-                    // Skips the unmatched start marker so the next pass searches the rest of the
-                    // string.
-                    idx2 = idx1 + start_with.Length;
+                    // Skips the unmatched start marker, or one character for an empty one, so the
+                    // next pass searches the rest of the string.
+                    idx2 = idx1 + (start_with.Length > 0 ? start_with.Length : 1);
                 }
 
                 source_string = source_string.Substring(idx2);
@@ -584,10 +584,10 @@ namespace ValriRen.Utilities.StringManipulation.Parsing
             {
                 int idx1 = source_string.IndexOf(start_with, 0);
 
-                // If the match is too short to supply the full length, the loop stops and the rest
-                // stays in the remainder. For "xxAB12" with "AB" and length 4, the match is
-                // "AB12".
-                if (length <= (source_string.Length - idx1))
+                // If the match is too short to supply the full length, or the length is not
+                // positive, the loop stops and the rest stays in the remainder. For "xxAB12" with
+                // "AB" and length 4, the match is "AB12".
+                if (length > 0 && length <= (source_string.Length - idx1))
                 {
                     ArrayToReturn.Add(source_string.Substring(idx1, length));
 
@@ -862,9 +862,8 @@ namespace ValriRen.Utilities.StringManipulation.Parsing
                 int endindex;
 
                 startindex = source_string.IndexOf("[:");
-                // The first "]" in the whole string is used, not the first one after "[:". If a
-                // "]" comes earlier, no code is found.
-                endindex = source_string.IndexOf("]");
+                // The first "]" after "[:" ends the code; a "]" before it does not count.
+                endindex = source_string.IndexOf("]", startindex + 1);
 
                 if ((startindex > -1) && (endindex > -1) && (endindex > startindex))
                 {

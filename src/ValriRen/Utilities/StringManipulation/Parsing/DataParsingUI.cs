@@ -314,8 +314,9 @@ namespace ValriRen.Utilities.StringManipulation.Parsing
                     data_grid.Rows.Clear();
                     for (int i = 0; i < numberofcritera; ++i)
                     {
-                        // Columns are given in the grid's order: Enable, Action, Value1, Value2.
-                        data_grid.Rows.Add(criteria[i].Enabled, DP.GetText(criteria[i].ParseAction), criteria[i].Value1, criteria[i].Value2);
+                        // Columns are given in the grid's order: Enable, Action, Value1, Value2. The
+                        // action list has no Undefined, so such a row gets a blank action.
+                        data_grid.Rows.Add(criteria[i].Enabled, criteria[i].ParseAction == DataParseActions.Undefined ? null : DP.GetText(criteria[i].ParseAction), criteria[i].Value1, criteria[i].Value2);
                     }
                     
                     rval = true;

@@ -268,6 +268,9 @@ namespace ValriRen.Utilities.UI.Drawing
       r = this.GetRectangleFromPoints(points);
 
       g.Dispose();
+      w.Dispose();
+      p.Dispose();
+      m.Dispose();
 
       return (r);
     }

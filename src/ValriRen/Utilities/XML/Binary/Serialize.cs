@@ -1,10 +1,56 @@
 using System;
+using System.Collections;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 namespace ValriRen.Utilities.XML.Binary
 {
   public class Serialize
   {
+    /// <summary>
+    /// Lets the formatter build plain data only: strings, value types, arrays, Hashtable, ArrayList,
+    /// List and Dictionary of them, and the caller's own types. Any other class of the framework is
+    /// refused, so data from a file or an array cannot make the formatter build one.
+    /// </summary>
+    private class PlainDataBinder : SerializationBinder
+    {
+      private static readonly string[] _framework_classes = new string[] {
+        typeof(Hashtable).FullName, typeof(ArrayList).FullName, "System.Collections.Generic.List`1",
+        "System.Collections.Generic.Dictionary`2", "System.Collections.Generic.GenericEqualityComparer`1",
+        "System.Collections.Generic.ObjectEqualityComparer`1" };
+
+      public override Type BindToType(string assemblyName, string typeName)
+      {
+        Type type = Type.GetType(typeName + ", " + assemblyName, true);
+        if (!_IsAllowed(type))
+        {
+          throw new SerializationException("Type not allowed: " + type.FullName);
+        }
+        return type;
+      }
+
+      private static bool _IsAllowed(Type type)
+      {
+        if (type.IsArray)
+        {
+          return _IsAllowed(type.GetElementType());
+        }
+        if (type.IsGenericType)
+        {
+          foreach (Type argument in type.GetGenericArguments())
+          {
+            if (!_IsAllowed(argument))
+            {
+              return false;
+            }
+          }
+          type = type.GetGenericTypeDefinition();
+        }
+        bool framework = type.Assembly == typeof(object).Assembly || type.Assembly.GlobalAssemblyCache;
+        return !framework || type.IsValueType || type == typeof(string) || Array.IndexOf(_framework_classes, type.FullName) > -1;
+      }
+    }
+
     private String _ErrorMessage = String.Empty;
     public String ErrorMessage
     {
@@ -74,6 +120,7 @@ namespace ValriRen.Utilities.XML.Binary
           memstram.Write(data, 0, data.Length);
           memstram.Position = 0;
           BinaryFormatter formatter = new BinaryFormatter();
+          formatter.Binder = new PlainDataBinder();
           result = formatter.Deserialize(memstram);
           memstram.Close();
         }
@@ -94,6 +141,7 @@ namespace ValriRen.Utilities.XML.Binary
           using (FileStream file_stream = new FileStream(file_name, FileMode.Open, FileAccess.Read))
           {
             BinaryFormatter bin_formatter = new BinaryFormatter();
+            bin_formatter.Binder = new PlainDataBinder();
             result = bin_formatter.Deserialize(file_stream);
             file_stream.Close();
           }
