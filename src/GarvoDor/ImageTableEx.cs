@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using ValriRen.Server.Bratelio.ClientUtilities;
 using ValriRen.Utilities;
 namespace GarvoDor
@@ -16,6 +17,7 @@ namespace GarvoDor
         Position = 0;
       }
     }
+    // Keys are written in the Gregorian calendar whatever the current culture's calendar.
     private const String FORMAT_DATE = "yyyyMM";
     private const String FORMAT_DATEHOUR = "yyyyMMddHH";
     private const String FORMAT_DATEHOURMINUTE = "yyyyMMddHHmm";
@@ -33,7 +35,7 @@ namespace GarvoDor
 
       for (i = 0; i < listof_datetime.Count; i++)
       {
-        date = listof_datetime[i].ToString(FORMAT_DATEHOUR);
+        date = listof_datetime[i].ToString(FORMAT_DATEHOUR, CultureInfo.InvariantCulture);
         // add the hour key
         if (!frame_count.ContainsKey(date))
         {
@@ -45,7 +47,7 @@ namespace GarvoDor
       //image_table[YYYYMM][ImageTable][YYYYMMDDHH] 
       for (i = 0; i < listof_datetime.Count; i++)
       {
-        date = listof_datetime[i].ToString(FORMAT_DATE);
+        date = listof_datetime[i].ToString(FORMAT_DATE, CultureInfo.InvariantCulture);
         // add the year-date key if doesn't exist
         if (!_image_table.ContainsKey(date))
         {
@@ -53,11 +55,11 @@ namespace GarvoDor
         }
 
         // add the hour array
-        date = listof_datetime[i].ToString(FORMAT_DATEHOUR);
+        date = listof_datetime[i].ToString(FORMAT_DATEHOUR, CultureInfo.InvariantCulture);
         _image_table[date.Substring(0, 6)].Add(listof_datetime[i], camera, frame_count[date]);
 
         // add the miniute list
-        date = listof_datetime[i].ToString(FORMAT_DATEHOURMINUTE);
+        date = listof_datetime[i].ToString(FORMAT_DATEHOURMINUTE, CultureInfo.InvariantCulture);
         if (!_minute_framecount.ContainsKey(date))
         {
           _minute_framecount[date] = new List<MinuteFrameInformation>();
@@ -70,36 +72,36 @@ namespace GarvoDor
     }
     public List<MinuteFrameInformation> GetFrames(DateTime datetime, int camera)
     {
-      if (_minute_framecount.ContainsKey(datetime.ToString(FORMAT_DATEHOURMINUTE)))
+      if (_minute_framecount.ContainsKey(datetime.ToString(FORMAT_DATEHOURMINUTE, CultureInfo.InvariantCulture)))
       {
-        return _minute_framecount[datetime.ToString(FORMAT_DATEHOURMINUTE)];
+        return _minute_framecount[datetime.ToString(FORMAT_DATEHOURMINUTE, CultureInfo.InvariantCulture)];
       }
       return new List<MinuteFrameInformation>();
     }
     public bool[] GetMinutes(DateTime datetime, int camera)
     {
       bool[] rb = new bool[0];
-      if (_image_table.ContainsKey(datetime.ToString(FORMAT_DATE)))
+      if (_image_table.ContainsKey(datetime.ToString(FORMAT_DATE, CultureInfo.InvariantCulture)))
       {
-        rb = _image_table[datetime.ToString(FORMAT_DATE)].GetMinutes(datetime, camera);
+        rb = _image_table[datetime.ToString(FORMAT_DATE, CultureInfo.InvariantCulture)].GetMinutes(datetime, camera);
       }
       return rb;
     }
     public bool[] GetHours(DateTime datetime, int camera)
     {
       bool[] rb = new bool[0];
-      if(_image_table.ContainsKey(datetime.ToString(FORMAT_DATE)))
+      if(_image_table.ContainsKey(datetime.ToString(FORMAT_DATE, CultureInfo.InvariantCulture)))
       {
-        rb = _image_table[datetime.ToString(FORMAT_DATE)].GetHours(datetime, camera);
+        rb = _image_table[datetime.ToString(FORMAT_DATE, CultureInfo.InvariantCulture)].GetHours(datetime, camera);
       }
       return rb;
     }
     public bool[] GetDays(DateTime datetime)
     {
       bool[] rb = new bool[0];
-      if (_image_table.ContainsKey(datetime.ToString(FORMAT_DATE)))
+      if (_image_table.ContainsKey(datetime.ToString(FORMAT_DATE, CultureInfo.InvariantCulture)))
       {
-        rb = _image_table[datetime.ToString(FORMAT_DATE)].GetDays();
+        rb = _image_table[datetime.ToString(FORMAT_DATE, CultureInfo.InvariantCulture)].GetDays();
       }
       return rb;
     }
@@ -188,7 +190,7 @@ namespace GarvoDor
                   datetime = DateAndTime.DateTimeDate(datetime, year, month, curr_changed_val);
                 }
               } while (!exit &&
-                  !_image_table[datetime.ToString(FORMAT_DATE)].DayHasImages(datetime));
+                  !_image_table[datetime.ToString(FORMAT_DATE, CultureInfo.InvariantCulture)].DayHasImages(datetime));
               // final adjustment
               if (!exit)
               {

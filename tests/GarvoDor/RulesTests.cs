@@ -73,6 +73,25 @@ namespace Tests.GarvoDor
         }
 
         [Fact]
+        public void RecordedDaysAreFoundUnderACultureWithBuddhistYears()
+        {
+            System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("th-TH");
+            try
+            {
+                ImageTableEx table = Table(new DateTime(2024, 1, 31, 23, 59, 0));
+                Assert.Equal(new DateTime(2024, 1, 31), table.GetFirstDay().Date);
+                Assert.True(table.GetHours(new DateTime(2024, 1, 31), 1)[23]);
+                Bookmark bookmark = new Bookmark { FrameInformation = table.GetFrames(new DateTime(2024, 1, 31, 23, 59, 0), 1)[0] };
+                Assert.Equal("1\u000220240131235900000\u0002", bookmark.ToString());
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void DaysHoursMinutesAndFramesOfTheRecording()
         {
             ImageTableEx table = Table(new DateTime(2024, 1, 31, 23, 58, 0), new DateTime(2024, 1, 31, 23, 58, 30), new DateTime(2024, 2, 1, 0, 2, 0));
