@@ -40,6 +40,14 @@ namespace Tests.ValriRen
             Assert.Null(xml.FromDisk(file, typeof(Shape)));
             Assert.Equal("File Not Found.", xml.ErrorMessage);
             Assert.Null(new XmlSerialize().FromString("<nonsense", typeof(Shape)));
+
+            // A serializer with extra types is built once, not once a call.
+            int loaded = AppDomain.CurrentDomain.GetAssemblies().Length;
+            for (int i = 0; i < 5; i++)
+            {
+                xml.ToString(out text, shape);
+            }
+            Assert.Equal(loaded, AppDomain.CurrentDomain.GetAssemblies().Length);
         }
 
         [Fact]

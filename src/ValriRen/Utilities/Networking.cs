@@ -55,7 +55,10 @@ namespace ValriRen.Utilities
             {
                 // The first working interface with an address of its own is used; loopback and
                 // tunnel interfaces have none.
-                NetworkInterface nic = nics.FirstOrDefault(n => n.OperationalStatus == OperationalStatus.Up && n.NetworkInterfaceType != NetworkInterfaceType.Loopback && n.NetworkInterfaceType != NetworkInterfaceType.Tunnel && n.GetPhysicalAddress().GetAddressBytes().Length > 0);
+                NetworkInterface nic = nics.FirstOrDefault(n => n.OperationalStatus == OperationalStatus.Up
+                    && n.NetworkInterfaceType != NetworkInterfaceType.Loopback
+                    && n.NetworkInterfaceType != NetworkInterfaceType.Tunnel
+                    && n.GetPhysicalAddress().GetAddressBytes().Length > 0);
                 macaddress = nic == null ? string.Empty : nic.GetPhysicalAddress().ToString();
             }
 

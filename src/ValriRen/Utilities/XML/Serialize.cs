@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Xml.Serialization;
 
@@ -24,6 +25,31 @@ namespace ValriRen.Utilities.XML
         /// </summary>
         string _ErrorMessage = string.Empty;
         Type[] _ExtraTypes = new Type[] { };
+
+        /// <summary>
+        /// The framework keeps no serializer built with extra types, and each new one loads an
+        /// assembly of its own, so they are kept here by type and extra types.
+        /// </summary>
+        static readonly Dictionary<string, XmlSerializer> _serializers = new Dictionary<string, XmlSerializer>();
+
+        XmlSerializer _GetSerializer(Type type)
+        {
+            string key = type.AssemblyQualifiedName;
+            foreach (Type extra_type in ExtraTypes)
+            {
+                key += "|" + extra_type.AssemblyQualifiedName;
+            }
+            lock (_serializers)
+            {
+                XmlSerializer serializer;
+                if (!_serializers.TryGetValue(key, out serializer))
+                {
+                    serializer = new XmlSerializer(type, ExtraTypes);
+                    _serializers[key] = serializer;
+                }
+                return serializer;
+            }
+        }
 
         /// <summary>
         /// Returns any error message as a result of the Serialize or DeSerialize operations
@@ -66,7 +92,7 @@ namespace ValriRen.Utilities.XML
                 // hold derived types the serializer cannot discover on its own.
                 if (ExtraTypes.Length > 0)
                 {
-                    xml_serialize = new XmlSerializer(serializable_object.GetType(), ExtraTypes);
+                    xml_serialize = _GetSerializer(serializable_object.GetType());
                 }
                 using (TextWriter text_writer = new StringWriter())
                 {
@@ -109,7 +135,7 @@ namespace ValriRen.Utilities.XML
                     XmlSerializer xml_serialize = new XmlSerializer(serializable_object.GetType());
                     if (ExtraTypes.Length > 0)
                     {
-                        xml_serialize = new XmlSerializer(serializable_object.GetType(), ExtraTypes);
+                        xml_serialize = _GetSerializer(serializable_object.GetType());
                     }
                     // StreamWriter truncates an existing file, so on a failed write the previous
                     // content may already be lost.
@@ -148,7 +174,7 @@ namespace ValriRen.Utilities.XML
                     XmlSerializer xml_serializer = new XmlSerializer(serializable_type);
                     if (ExtraTypes.Length > 0)
                     {
-                        xml_serializer = new XmlSerializer(serializable_type, ExtraTypes);
+                        xml_serializer = _GetSerializer(serializable_type);
                     }
                     using (StreamReader stream_reader = new StreamReader(file_name))
                     {
@@ -184,7 +210,7 @@ namespace ValriRen.Utilities.XML
                 XmlSerializer xml_serializer = new XmlSerializer(serializable_type);
                 if (ExtraTypes.Length > 0)
                 {
-                    xml_serializer = new XmlSerializer(serializable_type, ExtraTypes);
+                    xml_serializer = _GetSerializer(serializable_type);
                 }
                 using (TextReader text_reader = new StringReader(data_serialized))
                 {
