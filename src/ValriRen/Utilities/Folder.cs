@@ -62,7 +62,7 @@ namespace ValriRen.Utilities
             // check only runs for existing directories.
             if (Directory.Exists(path))
             {
-                FileAttributes fa = File.GetAttributes(path);
+                FileAttributes fa = System.IO.File.GetAttributes(path);
                 if ((fa & FileAttributes.Directory) != 0)
                 {
                     ret_val = true;

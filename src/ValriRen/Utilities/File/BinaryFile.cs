@@ -126,7 +126,7 @@ namespace ValriRen.Utilities.File
                     // A BufferSize of 0 would divide by zero in double arithmetic and give
                     // infinity, not throw, before the cast to int.
                     _BufferTotal =
-                        (int)Math.Ceiling((double)_Size / (double)_BufferSize);
+                        (int)System.Math.Ceiling((double)_Size / (double)_BufferSize);
                     func_status = true;
                 }
                 else

@@ -262,7 +262,7 @@ namespace ValriRen.Utilities.Logging
 
           for (int i = 0; i < files.Length; i++)
           {
-            File.Delete(files[i]);
+            System.IO.File.Delete(files[i]);
           }
         }
         catch (Exception) { }

@@ -38,7 +38,7 @@ namespace ValriRen.Utilities.StringManipulation
             else
             {
                 int seconds_remaining;
-                int time_value = Math.DivRem(seconds, 60, out seconds_remaining);
+                int time_value = System.Math.DivRem(seconds, 60, out seconds_remaining);
 
                 string time_descriptor = descriptors[1];    // default to minutes.
                 string seconds_descriptor = descriptors[0];
@@ -48,13 +48,13 @@ namespace ValriRen.Utilities.StringManipulation
                     time_descriptor = descriptors[2];
                     seconds_descriptor = descriptors[1];
                     // seconds_remaining is reused to hold the remainder in the next smaller unit.
-                    time_value = Math.DivRem(time_value, 60, out seconds_remaining);
+                    time_value = System.Math.DivRem(time_value, 60, out seconds_remaining);
 
                     if (time_value >= 24)
                     {
                         time_descriptor = descriptors[3];
                         seconds_descriptor = descriptors[2];
-                        time_value = Math.DivRem(time_value, 24, out seconds_remaining);
+                        time_value = System.Math.DivRem(time_value, 24, out seconds_remaining);
                     }
 
                 }
@@ -68,7 +68,7 @@ namespace ValriRen.Utilities.StringManipulation
         public static string FileSizeToStringKB(long fileSize)
         {
             // Rounds up to whole KB: 1 byte gives "1 KB" and 0 gives "0 KB".
-            return string.Format("{0:n0} KB", Math.Ceiling(((double)fileSize) / 1024));
+            return string.Format("{0:n0} KB", System.Math.Ceiling(((double)fileSize) / 1024));
         }
 
         /// <summary>
@@ -90,19 +90,19 @@ namespace ValriRen.Utilities.StringManipulation
                 suffix = "KB";
                 if (dfs >= 1000)
                 {
-                    dfs = Math.Floor(dfs);
+                    dfs = System.Math.Floor(dfs);
                     dfs = dfs / 1024;
                     suffix = "MB";
                 }
                 if (dfs >= 1000)
                 {
-                    dfs = Math.Floor(dfs);
+                    dfs = System.Math.Floor(dfs);
                     dfs = dfs / 1024;
                     suffix = "GB";
                 }
                 if (dfs >= 1000)
                 {
-                    dfs = Math.Floor(dfs);
+                    dfs = System.Math.Floor(dfs);
                     dfs = dfs / 1024;
                     suffix = "TB";
                 }
@@ -111,17 +111,17 @@ namespace ValriRen.Utilities.StringManipulation
                 if (dfs < 10)
                 {
                     // Truncates rather than rounds, giving at most three significant digits.
-                    dfs = Math.Floor(dfs * 100) / 100.0;
+                    dfs = System.Math.Floor(dfs * 100) / 100.0;
                     suffix = string.Format("{0:f2} {1}", dfs, suffix);
                 }
                 else if (dfs < 100)
                 {
-                    dfs = Math.Floor(dfs * 10) / 10.0;
+                    dfs = System.Math.Floor(dfs * 10) / 10.0;
                     suffix = string.Format("{0:f1} {1}", dfs, suffix);
                 }
                 else
                 {
-                    dfs = Math.Floor(dfs);
+                    dfs = System.Math.Floor(dfs);
                     suffix = string.Format("{0:f0} {1}", dfs, suffix);
                 }
             }

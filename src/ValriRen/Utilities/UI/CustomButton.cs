@@ -56,7 +56,7 @@ namespace ValriRen.Utilities.UI
         {
             Image img;
             // A missing file falls back to the default PictureBox error image instead of throwing.
-            if (!File.Exists(image_file))
+            if (!System.IO.File.Exists(image_file))
             {
                 PictureBox pb = new PictureBox();
                 img = pb.ErrorImage;

@@ -142,12 +142,12 @@ namespace ValriRen.Utilities.UI
                 if (rect.Height < 0)
                 {
                     rect.Y = rect.Y + rect.Height;
-                    rect.Height = Math.Abs(rect.Height);
+                    rect.Height = System.Math.Abs(rect.Height);
                 }
                 if (rect.Width < 0)
                 {
                     rect.X = rect.X + rect.Width;
-                    rect.Width = Math.Abs(rect.Width);
+                    rect.Width = System.Math.Abs(rect.Width);
                 }
             }
             return rect;

@@ -123,7 +123,7 @@ namespace ValriRen.Utilities.XML
             bool ret_val = false;
 
             // With overwrite off, an existing file is reported as an error and left untouched.
-            if (File.Exists(file_name) && !overwite)
+            if (System.IO.File.Exists(file_name) && !overwite)
             {
                 ret_val = false;
                 _ErrorMessage = "File Already Exists.";
@@ -165,7 +165,7 @@ namespace ValriRen.Utilities.XML
         public object FromDisk(string file_name, Type serializable_type)
         {
             // A missing file is reported as "File Not Found." without attempting to read.
-            if (File.Exists(file_name))
+            if (System.IO.File.Exists(file_name))
             {
                 try
                 {

@@ -70,7 +70,7 @@ namespace ValriRen.Utilities.UI.HelpDisplay
                 try
                 {
                     // A missing file is reported inside the window instead of as an exception.
-                    if (File.Exists(filename))
+                    if (System.IO.File.Exists(filename))
                     {
                         if (displayformat == DisplayFormat.RichText)
                         {
@@ -108,7 +108,7 @@ namespace ValriRen.Utilities.UI.HelpDisplay
                 string rtfContents = "Help File Not Found! ";
                 try
                 {
-                    if (File.Exists(filename))
+                    if (System.IO.File.Exists(filename))
                     {
                         filename = System.IO.Path.GetFullPath(filename);
                         // The path is made absolute first so the file URI points at a full path.
@@ -163,7 +163,7 @@ namespace ValriRen.Utilities.UI.HelpDisplay
 
             try
             {
-                if (File.Exists(filename))
+                if (System.IO.File.Exists(filename))
                 {
                     using (StreamReader reader = new StreamReader(filename))
                     {

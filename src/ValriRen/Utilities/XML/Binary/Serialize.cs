@@ -86,7 +86,7 @@ namespace ValriRen.Utilities.XML.Binary
     public bool ToDisk(string file_name, object serializable_object, bool overwrite)
     {
       bool result = true;
-      if (!File.Exists(file_name) || overwrite)
+      if (!System.IO.File.Exists(file_name) || overwrite)
       {
         try
         {
@@ -134,7 +134,7 @@ namespace ValriRen.Utilities.XML.Binary
     public object FromDisk(string file_name)
     {
       object result = null;
-      if (File.Exists(file_name))
+      if (System.IO.File.Exists(file_name))
       {
         try
         {
