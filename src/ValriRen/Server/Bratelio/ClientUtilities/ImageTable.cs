@@ -526,7 +526,6 @@ namespace ValriRen.Server.Bratelio.ClientUtilities
             // result is false.
             if ((to_date.Date == from_date.Date) && (to_date >= from_date))
             {
-                var diff = to_date.Subtract(from_date);
                 // Counts the hours on the clock, so 10:30 to 12:10 checks hours 10, 11 and 12.
                 int hours = to_date.Hour - from_date.Hour;
                 for (int h = 0; h <= hours; h++)
@@ -549,7 +548,6 @@ namespace ValriRen.Server.Bratelio.ClientUtilities
             bool exists = false;
             if ((to_date.Date == from_date.Date) && (to_date >= from_date))
             {
-                var diff = to_date.Subtract(from_date);
                 // Counts the minutes on the clock, so 10:30:50 to 10:32:10 checks minute 32 too.
                 int minutes = (to_date.Hour * 60 + to_date.Minute) - (from_date.Hour * 60 + from_date.Minute);
                 for (int m = 0; m <= minutes; m++)
