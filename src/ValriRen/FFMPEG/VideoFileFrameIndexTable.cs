@@ -60,8 +60,7 @@ namespace ValriRen.FFMPEG
         public string[] GetBookmarks()
         {
             // Returns the internal array itself, so caller edits change the stored bookmarks.
-            string[] bookmarks = _bookmarks;
-            return bookmarks;
+            return _bookmarks;
         }
         #endregion
         #region File Level
@@ -149,8 +148,7 @@ namespace ValriRen.FFMPEG
 
             if (data != null)
             {
-                byte[] bdata = (byte[])data;
-                success = FromByteArray(bdata);
+                success = FromByteArray((byte[])data);
             }
 
             return success;
@@ -204,8 +202,7 @@ namespace ValriRen.FFMPEG
                 sb.Append(_bookmarks[i] + _record_delimiter);
             }
 
-            string ret = sb.ToString();
-            return ret;
+            return sb.ToString();
         }
 
         private void _ParseBookmarks(string flat_bookmarks)

@@ -30,14 +30,12 @@ namespace ValriRen.FFMPEG
 
             public byte[] GetMarker()
             {
-                byte[] m = _Marker();
-                return m;
+                return _Marker();
             }
 
             byte[] _Marker()
             {
-                byte[] marker = new byte[] { 0x00, 0x01, 0x02, 0xFE, 0xFE, 0x03, 0x04, 0x00 };
-                return marker;
+                return new byte[] { 0x00, 0x01, 0x02, 0xFE, 0xFE, 0x03, 0x04, 0x00 };
             }
 
             public bool Validate(Int64 file_length)
@@ -132,12 +130,12 @@ namespace ValriRen.FFMPEG
         {
             MemoryStream mem_compressed = new MemoryStream();
 
-            DeflateStream gzip_compressed = new DeflateStream(mem_compressed, CompressionMode.Compress);
+            DeflateStream deflate_stream = new DeflateStream(mem_compressed, CompressionMode.Compress);
             try
             {
                 // Write errors are swallowed. A failed compression can still yield a short,
                 // nonempty stream, so the length check in AppendIndex does not prove success.
-                gzip_compressed.Write(data, 0, data.Length);
+                deflate_stream.Write(data, 0, data.Length);
             }
             catch (Exception)
             {
@@ -145,24 +143,23 @@ namespace ValriRen.FFMPEG
 
             // Close flushes the final deflate block. ToArray must come after it, and
             // MemoryStream.ToArray still works once the stream is closed.
-            gzip_compressed.Close();
+            deflate_stream.Close();
 
-            byte[] compressed = mem_compressed.ToArray();
-            return compressed;
+            return mem_compressed.ToArray();
         }
 
         byte[] _DeCompressData(byte[] data)
         {
             MemoryStream mem_compressed = new MemoryStream(data);
 
-            DeflateStream gzip_compressed = new DeflateStream(mem_compressed, CompressionMode.Decompress);
+            DeflateStream deflate_stream = new DeflateStream(mem_compressed, CompressionMode.Decompress);
 
             MemoryStream mem_uncompressed = new MemoryStream();
             byte[] buffer = new Byte[1024];
             int n = 0;
             do
             {
-                n = gzip_compressed.Read(buffer, 0, buffer.Length);
+                n = deflate_stream.Read(buffer, 0, buffer.Length);
 
                 if (n > 0)
                 {
@@ -173,31 +170,30 @@ namespace ValriRen.FFMPEG
             // A short read is not the end: only a read of nothing is.
             while (n > 0);
 
-            gzip_compressed.Close();
+            deflate_stream.Close();
 
-            byte[] uncompressed = mem_uncompressed.ToArray();
-            return uncompressed;
+            return mem_uncompressed.ToArray();
         }
 
         bool _AppendData(string filename, byte[] data)
         {
             bool success = false;
-            FileStream fs2 = null;
+            FileStream file_stream = null;
 
             try
             {
                 //copy index to end of file.  write a marker
-                fs2 = new FileStream(filename, FileMode.Open, FileAccess.Write);
-                BinaryWriter bw = new BinaryWriter(fs2);
+                file_stream = new FileStream(filename, FileMode.Open, FileAccess.Write);
+                BinaryWriter bw = new BinaryWriter(file_stream);
                 // Seeks to the end so the existing video bytes are left untouched.
                 // OriginalFileLength is taken before anything is written and is later the
                 // truncation point.
-                fs2.Position = fs2.Length;
+                file_stream.Position = file_stream.Length;
 
                 APPENDED_DATA_INFO sinfo = new APPENDED_DATA_INFO();
                 sinfo.Init();
 
-                sinfo.OriginalFileLength = fs2.Length;
+                sinfo.OriginalFileLength = file_stream.Length;
 
                 //Initial marker
                 bw.Write(sinfo.GetMarker());
@@ -213,14 +209,14 @@ namespace ValriRen.FFMPEG
                 bw.Write(sinfo_bytes);
 
                 bw.Close();
-                fs2.Close();
+                file_stream.Close();
 
                 success = true;
             }
             catch (Exception)
             {
                 // A failed write still releases the file.
-                try { if (fs2 != null) fs2.Dispose(); } catch (Exception) { }
+                try { if (file_stream != null) file_stream.Dispose(); } catch (Exception) { }
             }
 
             return success;
@@ -237,7 +233,7 @@ namespace ValriRen.FFMPEG
                 try
                 {
                     //Truncate all the data
-                    args.fs2.SetLength(args.append_info.OriginalFileLength);
+                    args.file_stream.SetLength(args.append_info.OriginalFileLength);
 
                     result = true;
                 }
@@ -254,12 +250,12 @@ namespace ValriRen.FFMPEG
         private class AppendedDataFooterReadArgs
         {
             APPENDED_DATA_INFO _append_info;
-            FileStream _fs2;
+            FileStream _file_stream;
             BinaryReader _br;
             int _struct_length;
 
             public APPENDED_DATA_INFO append_info { get { return _append_info; } set { _append_info = value; } }
-            public FileStream fs2 { get { return _fs2; } set { _fs2 = value; } }
+            public FileStream file_stream { get { return _file_stream; } set { _file_stream = value; } }
             public BinaryReader br { get { return _br; } set { _br = value; } }
             public int struct_length { get { return _struct_length; } set { _struct_length = value; } }
 
@@ -272,9 +268,9 @@ namespace ValriRen.FFMPEG
                         br.Close();
                     }
 
-                    if (fs2 != null)
+                    if (file_stream != null)
                     {
-                        fs2.Close();
+                        file_stream.Close();
                     }
                 }
                 catch (Exception)
@@ -293,19 +289,19 @@ namespace ValriRen.FFMPEG
             {
                 try
                 {
-                    args.fs2 = new FileStream(filename, FileMode.Open, access_mode);
-                    args.br = new BinaryReader(args.fs2);
+                    args.file_stream = new FileStream(filename, FileMode.Open, access_mode);
+                    args.br = new BinaryReader(args.file_stream);
                     //APPENDED_DATA_INFO
                     args.struct_length = BinaryStructConverter.GetSize<APPENDED_DATA_INFO>();
 
                     // A file shorter than the footer gives a negative position; that throws and is
                     // caught, and the file counts as having no index.
-                    args.fs2.Position = args.fs2.Length - args.struct_length;
+                    args.file_stream.Position = args.file_stream.Length - args.struct_length;
                     byte[] footer_bytes = args.br.ReadBytes(args.struct_length);
 
                     args.append_info = BinaryStructConverter.FromByteArray<APPENDED_DATA_INFO>(footer_bytes);
 
-                    success = args.append_info.Validate(args.fs2.Length);
+                    success = args.append_info.Validate(args.file_stream.Length);
                 }
                 catch (Exception)
                 {
@@ -335,14 +331,14 @@ namespace ValriRen.FFMPEG
                 try
                 {
                     //goto start of our appened idx data
-                    args.fs2.Position = args.append_info.OriginalFileLength;
+                    args.file_stream.Position = args.append_info.OriginalFileLength;
                     //Also validate the start marker
                     Int64 test_marker = args.br.ReadInt64();
 
                     if (test_marker == args.append_info.EndMarker)
                     {
                         //get the entire idx dataset minus the length of the struct and the start marker
-                        int idxlength = (int)(args.fs2.Length - args.struct_length - args.append_info.OriginalFileLength - args.append_info.MarkerLength);
+                        int idxlength = (int)(args.file_stream.Length - args.struct_length - args.append_info.OriginalFileLength - args.append_info.MarkerLength);
                         if (idxlength == args.append_info.AppenedDataLength)
                         {
                             data = args.br.ReadBytes(idxlength);

@@ -32,8 +32,7 @@ namespace ValriRen.Server.Bratelio.ClientUtilities
         {
             // Drops day and time, so 2020-03-17 14:05 and 2020-03-01 both map to the same
             // 2020-03-01 key.
-            DateTime key = new DateTime(date.Year, date.Month, 1);
-            return key;
+            return new DateTime(date.Year, date.Month, 1);
         }
         public void Add(DateTime date, ImageTable image_table)
         {
@@ -498,15 +497,11 @@ namespace ValriRen.Server.Bratelio.ClientUtilities
 
         public bool DayHasImages(DateTime date)
         {
-            bool exists = false;
-            exists = GetDays()[date.Day - 1];
-            return exists;
+            return GetDays()[date.Day - 1];
         }
         public bool HourHasImages(DateTime date, int camera)
         {
-            bool exists = false;
-            exists = GetHours(date, camera)[date.Hour];
-            return exists;
+            return GetHours(date, camera)[date.Hour];
         }
         public bool HourHasImages(DateTime date)
         {
@@ -539,9 +534,7 @@ namespace ValriRen.Server.Bratelio.ClientUtilities
         }
         public bool MinuteHasImages(DateTime date, int camera)
         {
-            bool exists = false;
-            exists = GetMinutes(date, camera)[date.Minute];
-            return exists;
+            return GetMinutes(date, camera)[date.Minute];
         }
         public bool MinuteHasImages(DateTime from_date, DateTime to_date, int camera)
         {
@@ -579,8 +572,7 @@ namespace ValriRen.Server.Bratelio.ClientUtilities
         }
         public string ToString(bool[] b)
         {
-            string s = ToString(b, ",", "1", "0");
-            return s;
+            return ToString(b, ",", "1", "0");
         }
         public bool[] FromString(string delimited_string, string delimiter, string true_text, string false_text)
         {
@@ -602,8 +594,7 @@ namespace ValriRen.Server.Bratelio.ClientUtilities
         }
         public bool[] FromString(string delimited_string)
         {
-            bool[] b = FromString(delimited_string, ",", "1", "0");
-            return b;
+            return FromString(delimited_string, ",", "1", "0");
         }
         #endregion
         #region find lowest match
