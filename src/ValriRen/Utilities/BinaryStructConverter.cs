@@ -32,8 +32,7 @@ namespace ValriRen.Utilities
         }
         public static int GetSize<T>() where T : struct
         {
-            int size = Marshal.SizeOf(typeof(T));
-            return size;
+            return Marshal.SizeOf(typeof(T));
         }
         public static byte[] ToByteArray<T>(T obj) where T : struct
         {

@@ -287,9 +287,7 @@ namespace ValriRen.Utilities
         //  GetFolderName()
         public string GetFolderName()
         {
-            string returnvalue = _GetFolderName();
-
-            return returnvalue;
+            return _GetFolderName();
         }
 
         //

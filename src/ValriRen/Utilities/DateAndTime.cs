@@ -9,13 +9,13 @@ namespace ValriRen.Utilities
         /// </summary>
         public static bool IsWeekDay(DateTime date)
         {
-            bool result1 = false;
+            bool result = false;
             if ((date.DayOfWeek != DayOfWeek.Saturday) && (date.DayOfWeek != DayOfWeek.Sunday))
             {
-                result1 = true;
+                result = true;
             }
 
-            return result1;
+            return result;
         }
 
         
@@ -26,12 +26,9 @@ namespace ValriRen.Utilities
         /// </summary>
         public static DateTime GetFirstDayOfWeek(DateTime date)
         {
-            DateTime get_date = date;
-            int days = (int)get_date.DayOfWeek;
+            int days = (int)date.DayOfWeek;
             days = -days;
-            DateTime date1 = get_date.AddDays(days);
-            DateTime result_datetime = date1;
-            return result_datetime;
+            return date.AddDays(days);
         }
         /// <summary>
         /// Weeks end on Saturday. A Wednesday (3) moves forward 6 - 3 = 3 days. The time of day is
@@ -39,12 +36,9 @@ namespace ValriRen.Utilities
         /// </summary>
         public static DateTime GetLastDayOfWeek(DateTime date)
         {
-            DateTime get_date = date;
-            int days = (int)get_date.DayOfWeek;
+            int days = (int)date.DayOfWeek;
             days = 6 - days;
-            DateTime date1 = get_date.AddDays(days);
-            DateTime result_datetime = date1;
-            return result_datetime;
+            return date.AddDays(days);
         }
 
         /// <summary>
@@ -54,37 +48,34 @@ namespace ValriRen.Utilities
         /// </summary>
         public static DateTime DateTimeTime(DateTime datetime, int hour, int minute, int second, int millisecond)
         {
-            DateTime result1 = new DateTime(datetime.Year,
-                                            datetime.Month,
-                                            datetime.Day,
-                                            hour,
-                                            minute,
-                                            second,
-                                            millisecond);
-            return result1;
+            return new DateTime(datetime.Year,
+                                datetime.Month,
+                                datetime.Day,
+                                hour,
+                                minute,
+                                second,
+                                millisecond);
         }
         public static DateTime DateTimeTime(DateTime datetime, int hour, int minute, int second)
         {
-            DateTime result1 = new DateTime(datetime.Year,
-                                            datetime.Month,
-                                            datetime.Day,
-                                            hour,
-                                            minute,
-                                            second);
-            return result1;
+            return new DateTime(datetime.Year,
+                                datetime.Month,
+                                datetime.Day,
+                                hour,
+                                minute,
+                                second);
         }
         /// <summary>
         /// Seconds and milliseconds of the result are zero.
         /// </summary>
         public static DateTime DateTimeTime(DateTime datetime, int hour, int minute)
         {
-            DateTime result1 = new DateTime(datetime.Year,
-                                            datetime.Month,
-                                            datetime.Day,
-                                            hour,
-                                            minute,
-                                            0);
-            return result1;
+            return new DateTime(datetime.Year,
+                                datetime.Month,
+                                datetime.Day,
+                                hour,
+                                minute,
+                                0);
         }
 
         /// <summary>
@@ -92,13 +83,12 @@ namespace ValriRen.Utilities
         /// </summary>
         public static DateTime DateTimeTime(DateTime datetime, int hour)
         {
-            DateTime result1 = new DateTime(datetime.Year,
-                                            datetime.Month,
-                                            datetime.Day,
-                                            hour,
-                                            0,
-                                            0);
-            return result1;
+            return new DateTime(datetime.Year,
+                                datetime.Month,
+                                datetime.Day,
+                                hour,
+                                0,
+                                0);
         }
 
         /// <summary>
@@ -107,14 +97,13 @@ namespace ValriRen.Utilities
         /// </summary>
         public static DateTime DateTimeDate(DateTime datetime, int year)
         {
-            DateTime result1 = new DateTime(year,
-                                            datetime.Month,
-                                            datetime.Day,
-                                            datetime.Hour,
-                                            datetime.Minute,
-                                            datetime.Second,
-                                            datetime.Millisecond);
-            return result1;
+            return new DateTime(year,
+                                datetime.Month,
+                                datetime.Day,
+                                datetime.Hour,
+                                datetime.Minute,
+                                datetime.Second,
+                                datetime.Millisecond);
         }
 
         /// <summary>
@@ -122,25 +111,23 @@ namespace ValriRen.Utilities
         /// </summary>
         public static DateTime DateTimeDate(DateTime datetime, int year, int month)
         {
-            DateTime result1 = new DateTime(year,
-                                            month,
-                                            datetime.Day,
-                                            datetime.Hour,
-                                            datetime.Minute,
-                                            datetime.Second,
-                                            datetime.Millisecond);
-            return result1;
+            return new DateTime(year,
+                                month,
+                                datetime.Day,
+                                datetime.Hour,
+                                datetime.Minute,
+                                datetime.Second,
+                                datetime.Millisecond);
         }
         public static DateTime DateTimeDate(DateTime datetime, int year,int month, int day)
         {
-            DateTime result1 = new DateTime(year,
-                                            month,
-                                            day,
-                                            datetime.Hour,
-                                            datetime.Minute,
-                                            datetime.Second,
-                                            datetime.Millisecond);
-            return result1;
+            return new DateTime(year,
+                                month,
+                                day,
+                                datetime.Hour,
+                                datetime.Minute,
+                                datetime.Second,
+                                datetime.Millisecond);
         }
 
     }

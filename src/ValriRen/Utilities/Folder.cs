@@ -16,9 +16,7 @@ namespace ValriRen.Utilities
         {
             // Per-user, per-machine application data folder. It is not roamed, unlike
             // ApplicationData.
-            string folder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-
-            return folder;
+            return Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
         }
 
         /// <summary>

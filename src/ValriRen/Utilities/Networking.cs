@@ -30,8 +30,7 @@ namespace ValriRen.Utilities
             }
 
             //Convert ip object to string and return.
-            string ipaddress = ipreturn.ToString();
-            return ipaddress;
+            return ipreturn.ToString();
         }
 
         private string GetComputerName()

@@ -93,16 +93,12 @@ namespace ValriRen.Utilities
         public bool RepaintScreen()
         {
             // A zero window handle invalidates and redraws all windows.
-            bool repaint_ok = Windows.InvalidateRect(IntPtr.Zero, IntPtr.Zero, true);
-
-            return repaint_ok;
+            return Windows.InvalidateRect(IntPtr.Zero, IntPtr.Zero, true);
         }
 
         public bool Move(IntPtr handle, int x, int y, int width, int height, bool repaint)
         {
-            bool success = Windows.MoveWindow(handle, x, y, width, height, repaint);
-
-            return success;
+            return Windows.MoveWindow(handle, x, y, width, height, repaint);
         }
 
 
@@ -175,9 +171,7 @@ namespace ValriRen.Utilities
 
         public IntPtr WindowExists(string window_name)
         {
-            IntPtr ip = WindowExists(window_name, 0);
-
-            return ip;
+            return WindowExists(window_name, 0);
         }
         /// <summary>
         /// Polls FindWindow with an exact title for up to wait milliseconds. It looks at least once
@@ -228,9 +222,7 @@ namespace ValriRen.Utilities
         /// </summary>
         public IntPtr FindChildWindow(IntPtr parent_handle, string class_name, string window_name)
         {
-            IntPtr window_handle = Windows.FindWindowEx(parent_handle, IntPtr.Zero, class_name, window_name);
-
-            return window_handle;
+            return Windows.FindWindowEx(parent_handle, IntPtr.Zero, class_name, window_name);
         }
 
         /// <summary>
@@ -273,8 +265,7 @@ namespace ValriRen.Utilities
         }
         public bool ActivateWindow(string window_name)
         {
-            bool active_ok = ActivateWindow(window_name, 0);
-            return active_ok;
+            return ActivateWindow(window_name, 0);
         }
         /// <summary>
         /// Looks for the window once without waiting. It then pumps messages for up to

@@ -122,8 +122,7 @@ namespace ValriRen.Utilities.Applications
 
         public static bool Run(Form frmMain)
         {
-            bool ret_run = Run(frmMain, false);
-            return ret_run;
+            return Run(frmMain, false);
         }
 
         /// <summary>

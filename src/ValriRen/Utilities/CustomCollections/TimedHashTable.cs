@@ -151,8 +151,7 @@ namespace ValriRen.Utilities.CustomCollections
             get
             {
                 // Reading does not refresh the deadline; only writes extend an entry's life.
-                object value = base[key];
-                return (value);
+                return base[key];
             }
             set
             {

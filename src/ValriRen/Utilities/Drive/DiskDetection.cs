@@ -192,8 +192,7 @@ namespace ValriRen.Utilities.Drive
                     break;
                 unitMask = unitMask >> 1;
             }
-            char drive_letter = (char)(i + (int)'A');
-            return drive_letter;
+            return (char)(i + 'A');
         }
 
     }

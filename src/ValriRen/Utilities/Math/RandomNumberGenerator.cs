@@ -8,9 +8,6 @@ namespace ValriRen.Utilities.Math
     {
         public static int GetRandomNumber(int min_value, int max_value)
         {
-            int MaxValue = max_value;
-            int MinValue = min_value;
-                                               
             RNGCryptoServiceProvider Gen = new RNGCryptoServiceProvider();
             Byte[] Data = new Byte[4];
             Gen.GetBytes(Data);
@@ -18,9 +15,7 @@ namespace ValriRen.Utilities.Math
             // The sign bit is dropped, so every four bytes give a value from 0 to int.MaxValue. For
             // the range 1..6, the result is Value % 6 + 1.
             int Value = BitConverter.ToInt32(Data, 0) & int.MaxValue;
-            int random_number = (Value % (MaxValue - MinValue + 1) + MinValue);
-            
-            return random_number;
+            return (Value % (max_value - min_value + 1) + min_value);
         }
 
         public static string GenerateGUID(int length)

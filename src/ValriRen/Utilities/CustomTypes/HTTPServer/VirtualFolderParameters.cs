@@ -12,8 +12,7 @@ namespace ValriRen.Utilities.CustomTypes.HTTPServer {
 		bool accessControl;
 		public string Name {
 			get {
-				string result = name;
-				return result;
+				return name;
 			}
 			set {
 				name = value;
@@ -21,8 +20,7 @@ namespace ValriRen.Utilities.CustomTypes.HTTPServer {
 		}
 		public string Path {
 			get {
-				string result = path;
-				return result;
+				return path;
 			}
 			set {
 				path = value;
@@ -30,8 +28,7 @@ namespace ValriRen.Utilities.CustomTypes.HTTPServer {
 		}
 		public bool DirectoryBrowsing {
 			get {
-				bool result = directoryBrowsing;
-				return result;
+				return directoryBrowsing;
 			}
 			set {
 				directoryBrowsing = value;
@@ -39,8 +36,7 @@ namespace ValriRen.Utilities.CustomTypes.HTTPServer {
 		}
 		public string HTMLDefaultDocument {
 			get {
-				string result = htmlDefaultDocument;
-				return result;
+				return htmlDefaultDocument;
 			}
 			set {
 				htmlDefaultDocument = value;
@@ -48,8 +44,7 @@ namespace ValriRen.Utilities.CustomTypes.HTTPServer {
 		}
 		public bool AccessControl {
 			get {
-				bool result = accessControl;
-				return result;
+				return accessControl;
 			}
 			set {
 				accessControl = value;

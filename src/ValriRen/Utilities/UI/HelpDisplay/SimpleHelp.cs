@@ -152,8 +152,7 @@ namespace ValriRen.Utilities.UI.HelpDisplay
             // fully opaque.
             helpui.Opacity = 100;
 
-            bool bWindowShowAttempted = ret_val;
-            return bWindowShowAttempted;
+            return ret_val;
 
         }
 

@@ -56,8 +56,7 @@ namespace ValriRen.Utilities.XML.Binary
     {
       get
       {
-        String message = _ErrorMessage;
-        return message;
+        return _ErrorMessage;
       }
     }
     public object CloneObject(object serializable_object)
