@@ -15,7 +15,7 @@ namespace ValriRen.Utilities.CustomCollections
     public class TimedHashTable : Hashtable
     {
         // arbitraty timer
-        private System.Threading.Timer _t;
+        private System.Threading.Timer _timer;
 
         public delegate void TimeExpiredDelegate(
             object sender,
@@ -54,7 +54,7 @@ namespace ValriRen.Utilities.CustomCollections
             }
         }
         /// <summary>
-        /// Raised when a _t schedule timespan has passed for identifier
+        /// Raised when a _timer schedule timespan has passed for identifier
         /// </summary>
         public event TimeExpiredDelegate TimeExpired;
         /// <summary>
@@ -205,18 +205,18 @@ namespace ValriRen.Utilities.CustomCollections
         /// </summary>
         private void _InitializeTimer()
         {
-            if (_t == null)
+            if (_timer == null)
             {
-                _t = new System.Threading.Timer(
+                _timer = new System.Threading.Timer(
                     new TimerCallback(_timer_tick));
 
                 // First check comes one CheckInterval after creation, on a thread-pool thread. Each
                 // check sets the next one when it ends, so two checks never run at once.
-                _t.Change(_CheckInterval, Timeout.Infinite);
+                _timer.Change(_CheckInterval, Timeout.Infinite);
             }
         }
         /// <summary>
-        /// Executes each time the _t interval is hit.  Any scheduled identifiers
+        /// Executes each time the _timer interval is hit.  Any scheduled identifiers
         /// that have not been updated are removed from the key/value pairs, but
         /// only if the consuming class has not cancelled the removal.
         /// </summary>
@@ -281,7 +281,7 @@ namespace ValriRen.Utilities.CustomCollections
                     }
                 }
             }
-            _t.Change(_CheckInterval, Timeout.Infinite);
+            _timer.Change(_CheckInterval, Timeout.Infinite);
         }
     }
 }

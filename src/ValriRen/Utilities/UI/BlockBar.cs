@@ -31,7 +31,7 @@ namespace ValriRen.Utilities.UI
 
         #region Fields / Properties
 
-        ToolTip _t = new ToolTip();
+        ToolTip _tool_tip = new ToolTip();
 
         BlockBarEventDelegate _blockbarclickevents = null;
         BlockBarEventDelegate _blockbarmouseoverevents = null;
@@ -137,8 +137,8 @@ namespace ValriRen.Utilities.UI
 
         void _BlockBar()
         {
-            _t.InitialDelay = 1;
-            _t.ReshowDelay = 1;
+            _tool_tip.InitialDelay = 1;
+            _tool_tip.ReshowDelay = 1;
 
             // -1 is the default bar index reported in Click events.
             _panel.Tag = -1;
@@ -328,7 +328,7 @@ namespace ValriRen.Utilities.UI
         void _DrawBar(bool raise_click_event)
         {
             // Try to fit the blocks snug to our container!
-            _panel.ClientSize = new Size(((BlockSize.Width + Padding.Left) * (int)Count) - Padding.Left, BlockSize.Height);
+            _panel.ClientSize = new Size(((BlockSize.Width + Padding.Left) * Count) - Padding.Left, BlockSize.Height);
 
             // Set us up some blocks on our panel and do some drawing..
             for (int count = 0; count < Count; count++)
@@ -346,7 +346,7 @@ namespace ValriRen.Utilities.UI
                 // The block is shortened by the bottom padding, so BlockSize.Height is the height
                 // of the panel rather than of each block.
                 b.Height = BlockSize.Height - Padding.Bottom;
-                b.Left = ((int)(BlockSize.Width + Padding.Left)) * count;
+                b.Left = (BlockSize.Width + Padding.Left) * count;
             }
 
             // Ensure we correctly show the selection
@@ -415,7 +415,7 @@ namespace ValriRen.Utilities.UI
             // The Tag index selects the tooltip text, so _tool_tips must hold at least Count
             // entries. _InitializeBar sizes it that way.
             int tag = (int)c.Tag;
-            _t.SetToolTip(c, _tool_tips[tag]);
+            _tool_tip.SetToolTip(c, _tool_tips[tag]);
 
             BlockBarEventArgs e = new BlockBarEventArgs();
             // Hovering never changes the selection, so no previous index is reported.

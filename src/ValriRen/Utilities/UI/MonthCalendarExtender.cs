@@ -88,7 +88,7 @@ namespace ValriRen.Utilities.UI
                     TimeSpan delta = date.Date.Subtract(this._range.Start);
                     // Row 0 is left for the day-name header. For example, 9 days after the range
                     // start gives row 2, col 2.
-                    row = (int)(delta.Days / 7 + 1); // Dived and floor, end as integer + start from the second two
+                    row = delta.Days / 7 + 1; // Dived and floor, end as integer + start from the second two
                     col = delta.Days % 7; // Get modules from week
                     // The Point holds row in X and column in Y. OnPaint reads them back in that
                     // order.
