@@ -27,12 +27,6 @@ namespace ValriRen.Utilities.StringManipulation.Parsing
     /// </summary>
     public class DataParsing
     {
-        // Use the wrapper delegate and add to hide the semantics of the
-        // add and remove functions provided by the EventHandler class.
-
-        private OnActionTriggerDelegate _onActionTrigger;
-            
-
         /// <summary>
         /// Prototype for OnActionTrigger.
         /// </summary>
@@ -45,36 +39,7 @@ namespace ValriRen.Utilities.StringManipulation.Parsing
         /// <summary>
         /// This Event will fire when any data parse action is selected occurs to se which action has been triggered.
         /// </summary>
-        public event OnActionTriggerDelegate OnActionTrigger
-        {
-            add
-            {
-                // Lock-free add: the combined delegate is stored only if the field still holds the
-                // value that was read, otherwise the loop retries with the newer value, so
-                // concurrent subscriptions are not lost.
-                OnActionTriggerDelegate TempOnActionTrigger = this._onActionTrigger;
-                OnActionTriggerDelegate comparand;
-                do
-                {
-                    comparand = TempOnActionTrigger;
-                    TempOnActionTrigger = System.Threading.Interlocked.CompareExchange<OnActionTriggerDelegate>(ref this._onActionTrigger, (OnActionTriggerDelegate)System.Delegate.Combine(comparand, value), comparand);
-                }
-                while (TempOnActionTrigger != comparand);
-            }
-            remove
-            {
-                // Same compare-and-retry pattern as add, using Delegate.Remove so a concurrent add
-                // or remove is not overwritten.
-                OnActionTriggerDelegate TempOnActionTrigger = this._onActionTrigger;
-                OnActionTriggerDelegate comparand;
-                do
-                {
-                    comparand = TempOnActionTrigger;
-                    TempOnActionTrigger = System.Threading.Interlocked.CompareExchange<OnActionTriggerDelegate>(ref this._onActionTrigger, (OnActionTriggerDelegate)System.Delegate.Remove(comparand, value), comparand);
-                }
-                while (TempOnActionTrigger != comparand);
-            }
-        }
+        public event OnActionTriggerDelegate OnActionTrigger;
 
         /// <summary>
         /// Property : BalanceProceedingAnExtract.
@@ -290,12 +255,12 @@ namespace ValriRen.Utilities.StringManipulation.Parsing
                                 // not found or the input is made only of separators; in that case
                                 // the entry is removed.
                                 case DataParseActions.SplitAt:
-                                    string[] S1 = Action_SplitAt((string)Strings[j], Value1);
+                                    string[] pieces = Action_SplitAt((string)Strings[j], Value1);
 
                                     // Remove the string if the split left nothing of it.
                                     // j steps back so the loop's j++ visits the entry that
                                     // moved into this place.
-                                    if (S1.Length == 1 && S1[0] == string.Empty)
+                                    if (pieces.Length == 1 && pieces[0] == string.Empty)
                                         Strings.RemoveAt(j--);
 
                                     // inserted stays 0 when nothing was split, so j is not moved
@@ -303,13 +268,13 @@ namespace ValriRen.Utilities.StringManipulation.Parsing
                                     int inserted = 0;
 
                                     // Replace the string in the array with the split values.
-                                    if (S1.Length > 1)
+                                    if (pieces.Length > 1)
                                     {
                                         Strings.RemoveAt(j);
 
                                         // Insert values A,B in string[] into the location of the string in the list.
-                                        for (inserted = 0; inserted < S1.Length; ++inserted)
-                                            Strings.Insert(j + inserted, S1[inserted]);
+                                        for (inserted = 0; inserted < pieces.Length; ++inserted)
+                                            Strings.Insert(j + inserted, pieces[inserted]);
                                     }
 
                                     // j lands on the last inserted piece, so the loop's j++
@@ -331,8 +296,8 @@ namespace ValriRen.Utilities.StringManipulation.Parsing
                                     // ran earlier, not the original input.
                                     if (((string)Strings[j]).Contains(Value1) == true)
                                     {
-                                        if(_onActionTrigger != null)
-                                            _onActionTrigger(criteria[i].ParseAction, (string)Strings[j], Value1, Value2);
+                                        if(OnActionTrigger != null)
+                                            OnActionTrigger(criteria[i].ParseAction, (string)Strings[j], Value1, Value2);
                                         
                                     }
                                     break;
@@ -350,23 +315,23 @@ namespace ValriRen.Utilities.StringManipulation.Parsing
                                 // first match, [2] text left after the last match, and [3..] the
                                 // matches.
                                 case DataParseActions.ExtractWithEndWith:
-                                    string[] S2 = Action_ExtractWithEndWith((string)Strings[j], Value1, Value2);
+                                    string[] extracted = Action_ExtractWithEndWith((string)Strings[j], Value1, Value2);
 
                                     // Remove the string regardless of the case.
                                     Strings.RemoveAt(j);
 
                                     // Update the preceeding and balance variable if the extract is the first command.
-                                    _BalancePreceedingAnExtract = string.IsNullOrEmpty(_BalancePreceedingAnExtract) ? S2[1] : _BalancePreceedingAnExtract;
+                                    _BalancePreceedingAnExtract = string.IsNullOrEmpty(_BalancePreceedingAnExtract) ? extracted[1] : _BalancePreceedingAnExtract;
                                     // Both balance properties are written only when they are still
                                     // empty, so an earlier extract's values are kept.
-                                    _BalanceProceedingAnExtract = string.IsNullOrEmpty(_BalanceProceedingAnExtract) ? S2[2] : _BalanceProceedingAnExtract;
+                                    _BalanceProceedingAnExtract = string.IsNullOrEmpty(_BalanceProceedingAnExtract) ? extracted[2] : _BalanceProceedingAnExtract;
 
                                     // Add extracted values skipping remainder, preceeding and proceeding
-                                    if (S2.Length > 3)
+                                    if (extracted.Length > 3)
                                     {
                                         // Insert values to end skipping preceeding and proceeding
-                                        for (int t = 3; t < S2.Length; ++t)
-                                            Strings.Insert(j + t - 3, S2[t]);
+                                        for (int t = 3; t < extracted.Length; ++t)
+                                            Strings.Insert(j + t - 3, extracted[t]);
                                     }
                                     else 
                                     {
@@ -381,23 +346,23 @@ namespace ValriRen.Utilities.StringManipulation.Parsing
                                 // Uses the same result layout and list handling as
                                 // ExtractWithEndWith.
                                 case DataParseActions.ExtractWithEndWithLength:
-                                    string[] S2_L = Action_ExtractWithEndWithLength((string)Strings[j], Value1, Value2);
+                                    string[] extracted_by_length = Action_ExtractWithEndWithLength((string)Strings[j], Value1, Value2);
 
                                     // Remove the string regardless of the case.
                                     Strings.RemoveAt(j);
 
                                     // Update the preceeding and balance variable if the extract is the first command.
-                                    _BalancePreceedingAnExtract = string.IsNullOrEmpty(_BalancePreceedingAnExtract) ? S2_L[1] : _BalancePreceedingAnExtract;
+                                    _BalancePreceedingAnExtract = string.IsNullOrEmpty(_BalancePreceedingAnExtract) ? extracted_by_length[1] : _BalancePreceedingAnExtract;
                                     // The same rule as above: a balance is set only if it is still
                                     // empty.
-                                    _BalanceProceedingAnExtract = string.IsNullOrEmpty(_BalanceProceedingAnExtract) ? S2_L[2] : _BalanceProceedingAnExtract;
+                                    _BalanceProceedingAnExtract = string.IsNullOrEmpty(_BalanceProceedingAnExtract) ? extracted_by_length[2] : _BalanceProceedingAnExtract;
 
                                     // Add extracted values skipping remainder, preceeding and proceeding
-                                    if (S2_L.Length > 3)
+                                    if (extracted_by_length.Length > 3)
                                     {
                                         // Insert values to end skipping preceeding and proceeding
-                                        for (int t = 3; t < S2_L.Length; ++t)
-                                            Strings.Insert(j + t - 3, S2_L[t]);
+                                        for (int t = 3; t < extracted_by_length.Length; ++t)
+                                            Strings.Insert(j + t - 3, extracted_by_length[t]);
                                     }
                                     else
                                     {
@@ -506,10 +471,10 @@ namespace ValriRen.Utilities.StringManipulation.Parsing
             // Store balance at end of string.
             ArrayToReturn.Insert(2, balance_string);
 
-            string []za = new string[ArrayToReturn.Count];
-            ArrayToReturn.CopyTo(za);
+            string []result = new string[ArrayToReturn.Count];
+            ArrayToReturn.CopyTo(result);
 
-            return za;
+            return result;
         }
 
 
@@ -627,10 +592,10 @@ namespace ValriRen.Utilities.StringManipulation.Parsing
             // Store balance at end of string.
             ArrayToReturn.Insert(2, balance_string);
 
-            string[] za = new string[ArrayToReturn.Count];
-            ArrayToReturn.CopyTo(za);
+            string[] result = new string[ArrayToReturn.Count];
+            ArrayToReturn.CopyTo(result);
 
-            return za;
+            return result;
         }
 
         /// <summary>
