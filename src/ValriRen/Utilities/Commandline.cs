@@ -122,8 +122,7 @@ namespace ValriRen.Utilities
         private void _Parse()
         {
             int i;
-            List<string> sb;
-            string temp = String.Empty;
+            List<string> values;
 
             if (!String.IsNullOrEmpty(Identifier))
             {
@@ -132,7 +131,7 @@ namespace ValriRen.Utilities
                 {
                     if (_UnModified.Arguments[i].StartsWith(Identifier))
                     {
-                        sb = new List<string>();
+                        values = new List<string>();
                         // Collects every token up to the next switch, so "/f a b /g" gives f = [a,
                         // b].
                         for (int j = i + 1; j < _UnModified.Arguments.Length; j++)
@@ -142,7 +141,7 @@ namespace ValriRen.Utilities
                                 // reached next argument
                                 break;
                             }
-                            sb.Add(_RemoveUnwantedChars(_UnModified.Arguments[j]));
+                            values.Add(_RemoveUnwantedChars(_UnModified.Arguments[j]));
                         }
                         // Substring(1) drops one character, so this assumes Identifier is a single
                         // character. A bare "/" has an empty name and is skipped.
@@ -154,7 +153,7 @@ namespace ValriRen.Utilities
                             {
                                 _Arguments.Add(
                                     _RemoveUnwantedChars(_UnModified.Arguments[i].Substring(1))
-                                  , sb);
+                                  , values);
                             }
                         }
                     }

@@ -59,8 +59,7 @@ namespace ValriRen.Utilities.Drive
         {
             if(message.Msg == WM_DEVICECHANGE)
             {
-                var mess = message.WParam;
-                int message_type = mess.ToInt32();
+                int message_type = message.WParam.ToInt32();
                 switch (message_type)
                 {
                     case DBT_DEVICEARRIVAL:  // The device information represents a device that has arrived on the bus.
@@ -130,10 +129,10 @@ namespace ValriRen.Utilities.Drive
             bool ok = false;
             drive_info = null;
             string drive_name = String.Empty;
-            DEV_BROADCAST_VOLUME dev_broadcast_cd = (DEV_BROADCAST_VOLUME)Marshal.PtrToStructure(lParam, typeof(DEV_BROADCAST_VOLUME));
-            if (dev_broadcast_cd.DeviceType == (uint)DeviceTypes.DBT_DEVTYP_VOLUME && ((int)dev_broadcast_cd.Flags & (int)DBTF_MEDIA) == (int)DBTF_MEDIA)
+            DEV_BROADCAST_VOLUME dev_broadcast_volume = (DEV_BROADCAST_VOLUME)Marshal.PtrToStructure(lParam, typeof(DEV_BROADCAST_VOLUME));
+            if (dev_broadcast_volume.DeviceType == (uint)DeviceTypes.DBT_DEVTYP_VOLUME && (dev_broadcast_volume.Flags & DBTF_MEDIA) == DBTF_MEDIA)
             {
-                char c = FirstDriveFromMask(dev_broadcast_cd.UnitMask);
+                char c = FirstDriveFromMask(dev_broadcast_volume.UnitMask);
                 drive_name = c.ToString();
                 DriveInfo di = new DriveInfo(drive_name);
                 if (di.DriveType == detect_drive_type)
@@ -142,9 +141,9 @@ namespace ValriRen.Utilities.Drive
                     ok = true;
                 }
             }
-            if (dev_broadcast_cd.DeviceType == (uint)DeviceTypes.DBT_DEVTYP_VOLUME && ((int)dev_broadcast_cd.Flags & (int)DBTF_MEDIA) == 0)
+            if (dev_broadcast_volume.DeviceType == (uint)DeviceTypes.DBT_DEVTYP_VOLUME && (dev_broadcast_volume.Flags & DBTF_MEDIA) == 0)
             {
-                char c = FirstDriveFromMask(dev_broadcast_cd.UnitMask);
+                char c = FirstDriveFromMask(dev_broadcast_volume.UnitMask);
                 drive_name = c.ToString();
                 DriveInfo di = new DriveInfo(drive_name);
                 if (di.DriveType == detect_drive_type)

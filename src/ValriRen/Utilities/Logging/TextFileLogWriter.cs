@@ -161,7 +161,7 @@ namespace ValriRen.Utilities.Logging
     /// <summary>
     /// Used as the name of the subfolder under the application settings folder.
     /// </summary>
-    private const string THIS_APPLICATION_NAME = "Debug Log Files";
+    private const string LOG_FOLDER_NAME = "Debug Log Files";
 
     public bool Enabled
     {
@@ -226,7 +226,7 @@ namespace ValriRen.Utilities.Logging
       this.LogFilePostfix = string.Empty;
       this._Enabled = true;
       this.TextFileLoggingEnabled = false;
-      this._text_folder = System.IO.Path.Combine(Folder.GetApplicationSettingsFolder(),THIS_APPLICATION_NAME);      
+      this._text_folder = System.IO.Path.Combine(Folder.GetApplicationSettingsFolder(),LOG_FOLDER_NAME);      
     }
 
     public void DeleteThisApplicationsLogs()
@@ -235,11 +235,11 @@ namespace ValriRen.Utilities.Logging
       {
         // Must be called directly from a public method. The stack-frame depth in _GetMethodDetails
         // is fixed, so it reports the caller of this method.
-        CallingMethodDetails x = _GetMethodDetails();     
+        CallingMethodDetails details = _GetMethodDetails();     
         try
         {
           // Deletion errors are silently ignored, so the folder may still exist after the call.
-          Directory.Delete(Path.Combine(_text_folder,x.ApplicationName),true);
+          Directory.Delete(Path.Combine(_text_folder,details.ApplicationName),true);
         }
         catch (Exception) { }
       }
@@ -271,8 +271,8 @@ namespace ValriRen.Utilities.Logging
 
     public string GetThisApplicationsLoggingFolder()
     {
-      CallingMethodDetails x = _GetMethodDetails();
-      return (Path.Combine(this._text_folder,x.ApplicationName));
+      CallingMethodDetails details = _GetMethodDetails();
+      return (Path.Combine(this._text_folder,details.ApplicationName));
     }
 
     public string GetLoggingFolder()
@@ -313,18 +313,18 @@ namespace ValriRen.Utilities.Logging
 
           // The module name comes from whichever code made the first call. Every later entry goes
           // to that module's folder.
-          CallingMethodDetails x = _GetMethodDetails();
+          CallingMethodDetails details = _GetMethodDetails();
 
 
           if (Directory.Exists(_text_folder))
           {
 
 
-            if (!Directory.Exists(Path.Combine(_text_folder, x.ApplicationName  )))
+            if (!Directory.Exists(Path.Combine(_text_folder, details.ApplicationName  )))
               {
                   try
                   {
-                      Directory.CreateDirectory(Path.Combine(_text_folder, x.ApplicationName) );
+                      Directory.CreateDirectory(Path.Combine(_text_folder, details.ApplicationName) );
                   }
                   catch (Exception) { }
               }
@@ -332,9 +332,9 @@ namespace ValriRen.Utilities.Logging
 
           // If a folder cannot be created, _textLog stays null. Nothing is written, and setup is
           // tried again on the next call.
-          if (Directory.Exists(Path.Combine(_text_folder, x.ApplicationName  )))
+          if (Directory.Exists(Path.Combine(_text_folder, details.ApplicationName  )))
           {
-            _module_folder = Path.Combine(_text_folder, x.ApplicationName);
+            _module_folder = Path.Combine(_text_folder, details.ApplicationName);
 
             this._textLog = new TextFileLogWriter();
             this._textLog.AutoSaveDateTime = true;
@@ -371,14 +371,14 @@ namespace ValriRen.Utilities.Logging
 
       int lineNumber = frame.GetFileLineNumber();
 
-      CallingMethodDetails x = new CallingMethodDetails();
+      CallingMethodDetails details = new CallingMethodDetails();
 
       // thismethod is dereferenced here without the null check used for the method name above.
-      x.ApplicationName = string.IsNullOrEmpty(thismethod.Module.Name) ? "N/A" : thismethod.Module.Name;
-      x.ClassFileName = string.IsNullOrEmpty(fileName) ? "N/A" : fileName;
-      x.LineNumber = lineNumber;
-      x.MethodName = string.IsNullOrEmpty(methodname) ? "N/A" : methodname;
-      return (x);
+      details.ApplicationName = string.IsNullOrEmpty(thismethod.Module.Name) ? "N/A" : thismethod.Module.Name;
+      details.ClassFileName = string.IsNullOrEmpty(fileName) ? "N/A" : fileName;
+      details.LineNumber = lineNumber;
+      details.MethodName = string.IsNullOrEmpty(methodname) ? "N/A" : methodname;
+      return (details);
     }
 
     private class CallingMethodDetails

@@ -17,12 +17,12 @@ namespace ValriRen.Utilities.UI.Drawing
       {
         int r_area1 = r1.Width * r1.Height;
         int r_area2 = r2.Width * r2.Height;
-        int r2Greaterthanr1 = 0;
-        if (r_area1 < r_area2) { r2Greaterthanr1 = -1; }
-        if (r_area1 == r_area2) { r2Greaterthanr1 = 0; }
-        if (r_area1 > r_area2) { r2Greaterthanr1 = 1; }
+        int comparison = 0;
+        if (r_area1 < r_area2) { comparison = -1; }
+        if (r_area1 == r_area2) { comparison = 0; }
+        if (r_area1 > r_area2) { comparison = 1; }
 
-        return (r2Greaterthanr1);
+        return (comparison);
       }
   }
 
@@ -37,12 +37,12 @@ namespace ValriRen.Utilities.UI.Drawing
     {
       int r_area1 = r1.Width * r1.Height;
       int r_area2 = r2.Width * r2.Height;
-      int r2Greaterthanr1 = 0;
-      if (r_area1 < r_area2) { r2Greaterthanr1 = -1; }
-      if (r_area1 == r_area2) { r2Greaterthanr1 = 0; }
-      if (r_area1 > r_area2) { r2Greaterthanr1 = 1; }
+      int comparison = 0;
+      if (r_area1 < r_area2) { comparison = -1; }
+      if (r_area1 == r_area2) { comparison = 0; }
+      if (r_area1 > r_area2) { comparison = 1; }
 
-      return (r2Greaterthanr1);
+      return (comparison);
     }
   }
 
@@ -58,12 +58,12 @@ namespace ValriRen.Utilities.UI.Drawing
     {
       int r_area1 = r1.Width * r1.Height;
       int r_area2 = r2.Width * r2.Height;
-      int r2Greaterthanr1 = 0;
-      if (r_area1 < r_area2) { r2Greaterthanr1 = -1; }
-      if (r_area1 == r_area2) { r2Greaterthanr1 = 0; }
-      if (r_area1 > r_area2) { r2Greaterthanr1 = 1; }
+      int comparison = 0;
+      if (r_area1 < r_area2) { comparison = -1; }
+      if (r_area1 == r_area2) { comparison = 0; }
+      if (r_area1 > r_area2) { comparison = 1; }
 
-      return (r2Greaterthanr1);
+      return (comparison);
     }
   }
 
@@ -78,12 +78,12 @@ namespace ValriRen.Utilities.UI.Drawing
     {
       int r_area1 = r1.Width * r1.Height;
       int r_area2 = r2.Width * r2.Height;
-      int r2Greaterthanr1 = 0;
-      if (r_area1 < r_area2) { r2Greaterthanr1 = -1; }
-      if (r_area1 == r_area2) { r2Greaterthanr1 = 0; }
-      if (r_area1 > r_area2) { r2Greaterthanr1 = 1; }
+      int comparison = 0;
+      if (r_area1 < r_area2) { comparison = -1; }
+      if (r_area1 == r_area2) { comparison = 0; }
+      if (r_area1 > r_area2) { comparison = 1; }
 
-      return (r2Greaterthanr1);
+      return (comparison);
     }
   }
 
