@@ -37,10 +37,10 @@ namespace GarvoDor
       base.OnPaint(e);
       Graphics g = e.Graphics;
 
-      int dx = 0,
-          dy = 0,
-          minpointx = 0,
-          minpointy = this.Height,
+      int week = 0,
+          weekday = 0,
+          gridtop = 0,
+          gridbottom = this.Height,
           cellwidth = 0,
           cellheight = 0;
       if (HighLightDates.Count > 0)
@@ -57,37 +57,37 @@ namespace GarvoDor
         }
         if (listofdates.Count > 0)
         {
-          while (HitTest(25, minpointx).HitArea != MonthCalendar.HitArea.PrevMonthDate &&
-                 HitTest(25, minpointx).HitArea != MonthCalendar.HitArea.Date &&
-                 minpointx < this.Height)
+          while (HitTest(25, gridtop).HitArea != MonthCalendar.HitArea.PrevMonthDate &&
+                 HitTest(25, gridtop).HitArea != MonthCalendar.HitArea.Date &&
+                 gridtop < this.Height)
           {
-            minpointx++;
+            gridtop++;
           }
 
-          while (HitTest(25, minpointy).HitArea != MonthCalendar.HitArea.NextMonthDate &&
-                 HitTest(25, minpointy).HitArea != MonthCalendar.HitArea.Date &&
-                 minpointy >= 0)
+          while (HitTest(25, gridbottom).HitArea != MonthCalendar.HitArea.NextMonthDate &&
+                 HitTest(25, gridbottom).HitArea != MonthCalendar.HitArea.Date &&
+                 gridbottom >= 0)
           {
-            minpointy--;
+            gridbottom--;
           }
-          if (minpointx > 0 && minpointy > 0)
+          if (gridtop > 0 && gridbottom > 0)
           {
             const int numberofweekcolumns = 7;
             cellwidth = this.Width / (this.ShowWeekNumbers ? numberofweekcolumns + 1: numberofweekcolumns);
-            cellheight = (int)((minpointy - minpointx) / 6f);
+            cellheight = (int)((gridbottom - gridtop) / 6f);
             using (Brush b = new SolidBrush(Color.FromArgb(255, Color.FromArgb(255, 240, 240))))
             {
               foreach (DateTime date in listofdates)
               {
-                dx = 0;
-                dy = 0;
+                week = 0;
+                weekday = 0;
                 // numbers of weeks between dates.
 
-                dx = (date.Subtract(selection.Start).Days / numberofweekcolumns);
-                dy = (date.Subtract(selection.Start).Days % numberofweekcolumns);
+                week = (date.Subtract(selection.Start).Days / numberofweekcolumns);
+                weekday = (date.Subtract(selection.Start).Days % numberofweekcolumns);
 
-                // start the drawing at dy
-                Rectangle rect = new Rectangle((dy + (ShowWeekNumbers ? 1 : 0)) * cellwidth + 2, minpointx + dx * cellheight + 1, cellwidth - 2, cellheight - 2);
+                // start the drawing at weekday
+                Rectangle rect = new Rectangle((weekday + (ShowWeekNumbers ? 1 : 0)) * cellwidth + 2, gridtop + week * cellheight + 1, cellwidth - 2, cellheight - 2);
                 g.FillRectangle(b, rect);
                 bool isbolded = false;
                 foreach (DateTime boldeddate in BoldedDates)

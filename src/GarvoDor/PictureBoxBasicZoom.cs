@@ -31,8 +31,8 @@ namespace GarvoDor
       _picturebox.Location = new System.Drawing.Point(0, 0);
       _picturebox.SizeMode = PictureBoxSizeMode.StretchImage;
 
-      _picturebox.MouseDoubleClick +=new MouseEventHandler(pictureBox1_MouseDoubleClick);
-      _picturebox.MouseClick += new MouseEventHandler(pictureBox1_MouseClick);
+      _picturebox.MouseDoubleClick +=new MouseEventHandler(_picturebox_MouseDoubleClick);
+      _picturebox.MouseClick += new MouseEventHandler(_picturebox_MouseClick);
       _picturebox.Parent.Resize += new EventHandler(Parent_Resize);
       _picturebox.MouseEnter += new EventHandler(_picturebox_MouseEnter);
       _picturebox.MouseWheel += new MouseEventHandler(_picturebox_MouseWheel);
@@ -84,7 +84,7 @@ namespace GarvoDor
       }
     }
 
-    private void pictureBox1_MouseDoubleClick(object sender, MouseEventArgs e)
+    private void _picturebox_MouseDoubleClick(object sender, MouseEventArgs e)
     {
       if (e.Button == MouseButtons.Left)
       {
@@ -132,7 +132,7 @@ namespace GarvoDor
     {
       _ResetSize();
     }
-    private void pictureBox1_MouseClick(object sender, MouseEventArgs e)
+    private void _picturebox_MouseClick(object sender, MouseEventArgs e)
     {
       if (EnableZooming)
       {

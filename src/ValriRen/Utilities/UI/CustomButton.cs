@@ -37,9 +37,9 @@ namespace ValriRen.Utilities.UI
             this._b_up_image = up_image;
 
             this._picturebox = picturebox;
-            picturebox.MouseDown += new MouseEventHandler(pictureBox1_MouseDown);
-            picturebox.MouseUp += new MouseEventHandler(pictureBox1_MouseUp);
-            picturebox.MouseLeave += new System.EventHandler(this.pictureBox1_MouseLeave);
+            picturebox.MouseDown += new MouseEventHandler(_picturebox_MouseDown);
+            picturebox.MouseUp += new MouseEventHandler(_picturebox_MouseUp);
+            picturebox.MouseLeave += new System.EventHandler(this._picturebox_MouseLeave);
             picturebox.BackgroundImageLayout = ImageLayout.Stretch;
             picturebox.BackgroundImage = _b_up_image;
             picturebox.Cursor = Cursors.Hand;
@@ -72,14 +72,14 @@ namespace ValriRen.Utilities.UI
 
         #region Control Events
 
-        void pictureBox1_MouseLeave(object sender, System.EventArgs e)
+        void _picturebox_MouseLeave(object sender, System.EventArgs e)
         {
             // Leaving the control restores the up image, so a press that is dragged away does not
             // stay shown as pressed.
             this._picturebox.BackgroundImage = this._b_up_image;
         }
 
-        void pictureBox1_MouseUp(object sender, MouseEventArgs e)
+        void _picturebox_MouseUp(object sender, MouseEventArgs e)
         {
             this._picturebox.BackgroundImage = this._b_up_image;
 
@@ -94,7 +94,7 @@ namespace ValriRen.Utilities.UI
             }
         }
 
-        void pictureBox1_MouseDown(object sender, MouseEventArgs e)
+        void _picturebox_MouseDown(object sender, MouseEventArgs e)
         {
             this._picturebox.BackgroundImage = this._b_down_image;
         }
