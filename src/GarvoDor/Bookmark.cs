@@ -129,7 +129,7 @@ namespace GarvoDor
             datetime = new DateTime();
             // The 17 digits split as year 4, month 2, day 2, hour 2, minute 2, second 2,
             // millisecond 3, e.g. "20240131235959123" gives Jan 31 2024 23:59:59.123.
-            if (sdatetime.Length == 17)
+            if (sdatetime.Length == DATETIME_FORMAT.Length)
             {
                 try
                 {

@@ -56,7 +56,7 @@ namespace GarvoDor
 
         // add the hour array
         date = listof_datetime[i].ToString(FORMAT_DATEHOUR, CultureInfo.InvariantCulture);
-        _image_table[date.Substring(0, 6)].Add(listof_datetime[i], camera, frame_count[date]);
+        _image_table[date.Substring(0, FORMAT_DATE.Length)].Add(listof_datetime[i], camera, frame_count[date]);
 
         // add the miniute list
         date = listof_datetime[i].ToString(FORMAT_DATEHOURMINUTE, CultureInfo.InvariantCulture);
