@@ -159,8 +159,7 @@ namespace ValriRen.Utilities
             bool exists = win.InstanceExists();
             if (exists != false)
             {
-                IntPtr window_prev_instance = new IntPtr(0);
-                window_prev_instance = win.WindowExists(window_name);
+                IntPtr window_prev_instance = win.WindowExists(window_name);
                 if (window_prev_instance.ToInt32() != 0)
                 {
                     win.ActivateProcess(win.WindowExists(window_name));

@@ -39,11 +39,9 @@ namespace ValriRen.Utilities.Applications
             IntPtr hWnd = IntPtr.Zero;
             //Get our own process
             Process me = Process.GetCurrentProcess();
-            string procName = me.ProcessName;
-
             //the first 'Process' got is the current running instance. 
             //it is followed by instances.
-            procName = me.ProcessName.Replace(".vshost", "");
+            string procName = me.ProcessName.Replace(".vshost", "");
             Process[] procs = Process.GetProcessesByName(procName);
             //if the instance running is more than one.     
             foreach (Process proc in procs)
@@ -53,8 +51,7 @@ namespace ValriRen.Utilities.Applications
                 //to each instance's main module.
                 //if it's actually the first process then it will not 
                 //match since we excluded checking it.
-                string myself = me.MainModule.FileName;
-                myself = me.MainModule.FileName.Replace(".vshost", "");
+                string myself = me.MainModule.FileName.Replace(".vshost", "");
                 if (proc.Id != me.Id && proc.MainModule.FileName == myself)
                 {
                     //we found our first instance,

@@ -576,11 +576,10 @@ namespace ValriRen.Server.Bratelio.ClientUtilities
         }
         public bool[] FromString(string delimited_string, string delimiter, string true_text, string false_text)
         {
-            bool[] b = new bool[0];
             // Any token that does not equal true_text, including false_text or junk, becomes
             // false.
             string[] tokens = delimited_string.Split(new string[] { delimiter }, StringSplitOptions.None);
-            b = new bool[tokens.Length];
+            bool[] b = new bool[tokens.Length];
             for (int i = 0; i < b.Length; i++)
             {
                 b[i] = false;

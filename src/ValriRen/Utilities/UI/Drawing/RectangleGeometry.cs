@@ -261,11 +261,9 @@ namespace ValriRen.Utilities.UI.Drawing
         }        
       }
 
-      System.Drawing.Rectangle r = new Rectangle();
-
       // The four points come out in top-left, top-right, bottom-right, bottom-left order, which is
       // the order GetRectangleFromPoints expects.
-      r = this.GetRectangleFromPoints(points);
+      System.Drawing.Rectangle r = this.GetRectangleFromPoints(points);
 
       g.Dispose();
       w.Dispose();
