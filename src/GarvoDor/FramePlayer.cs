@@ -73,7 +73,7 @@ namespace GarvoDor
         DateTime r = _extended_it.FrameList[position];
         frame_info = new ImageTableEx.MinuteFrameInformation();
         position++;
-        frame_info.Position = position++;
+        frame_info.Position = position;
         frame_info.TimeInformation = r;
       }
       return frame_info;

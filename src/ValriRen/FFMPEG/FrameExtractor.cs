@@ -88,7 +88,6 @@ namespace ValriRen.FFMPEG
 
                     }
                 }
-                string output = error_text.Result;
                 error_reader.Close();
                 
             }
